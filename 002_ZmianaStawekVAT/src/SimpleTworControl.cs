@@ -1,0 +1,45 @@
+using System.Data.SqlClient;
+using System.Windows.Forms;
+
+using Telvotia.UsefulForms;
+using Telvotia.Sim.Forms;
+using Telvotia.Sim.Classes;
+using Telvotia.Controls;
+using Telvotia.Sim.DataStructures;
+using Telvotia.Sim.Crypto;
+
+
+
+using Telvotia.DBUtils;
+
+namespace ZmianaStawekVAT
+{
+	/// <summary>
+	/// Summary description for SimpleTworControl.
+	/// </summary>
+
+	public class SimpleTworControl:Telvotia.Controls.TworControl
+	{
+		private object objValue;
+
+		public void SetCurrentVal(object val)
+		{
+			objValue = val;
+		}
+
+		public virtual object GetCurrentVal()
+		{
+			return objValue.ToString();
+		}
+
+		private string GetSpecialTag()
+		{
+			return "";
+		}
+		string Telvotia.Controls.TworControl.GetSpecialTag()
+		{
+			return GetSpecialTag();
+		}
+
+	}
+}
