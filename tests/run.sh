@@ -12,9 +12,11 @@ ftpdir=$(mktemp -d); /usr/bin/python3 tests/ftp_server.py "$ftpdir" >/tmp/przece
 trap 'kill $ftppid 2>/dev/null || true' EXIT
 
 dotnet build tests/Przeceny.Tests/Przeceny.Tests.csproj -nologo -v q -clp:ErrorsOnly
-export MONO_REGISTRY_PATH=$(mktemp -d) FTP_KATALOG=$ftpdir
+runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe
+# rejestr Mono (HKCU w $HOME/.mono/registry, HKLM w MONO_REGISTRY_PATH) za każdym razem świeży
+export HOME=$(mktemp -d) MONO_REGISTRY_PATH=$(mktemp -d) FTP_KATALOG=$ftpdir
 wynik=$(mktemp)
-xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe \
+xvfb-run -a mono "$runner" \
   tests/Przeceny.Tests/bin/Debug/net48/Przeceny.Tests.dll -parallel none -noshadow -xml "$wynik" || true
 zal=$(grep -o 'passed="[0-9]*"' "$wynik" | head -1 | tr -dc 0-9); nie=$(grep -o 'failed="[0-9]*"' "$wynik" | head -1 | tr -dc 0-9)
 echo "${zal:-0} passed, ${nie:-1} failed"

@@ -779,11 +779,11 @@ namespace Telvotia.Grid
                 m_nFilterOperator = (int)oFilterOperator;
             }
 
-            m_strSearchPhrase = rkGridSettings.GetValue("FilterPhrase", "").ToString();
+            m_strFilterPhrase = rkGridSettings.GetValue("FilterPhrase", "").ToString();
 
             if (m_bFilterOn)
             {
-                ((DataTable)this.DataSource).DefaultView.RowFilter = m_strSearchPhrase;
+                ((DataTable)this.DataSource).DefaultView.RowFilter = m_strFilterPhrase;
             }
         }
 
