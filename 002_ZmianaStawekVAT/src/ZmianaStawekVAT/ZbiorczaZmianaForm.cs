@@ -104,6 +104,16 @@ namespace ZmianaStawekVAT
 
             strSQL += " WHERE tw_Id in " + m_strListaIdow;
 
+            if (chCechaDodaj.Checked)
+            {
+                strSQL += ";\nINSERT INTO tw_CechaTw (cht_IdTowar, cht_IdCecha) SELECT tw_Id, " + cbCechaDodaj.GetCurrentVal() + " FROM tw__Towar WHERE tw_Id in " + m_strListaIdow + " AND tw_Id NOT IN (SELECT cht_IdTowar FROM tw_CechaTw WHERE cht_IdCecha = " + cbCechaDodaj.GetCurrentVal() + ") ";
+            }
+
+            if (chUsunCeche.Checked)
+            {
+                strSQL += ";\nDELETE FROM tw_CechaTw WHERE cht_IdCecha = " + cbCechaUsun.GetCurrentVal() + " AND cht_IdTowar in " + m_strListaIdow;
+            }
+
             if (!Sql.ExecuteCommand(strSQL, _sqlConn))
             {
                 Telvotia.TworLog.getInstance().SimpleWriteToLogAppend("Błąd SQL: " + strSQL, "ZbiorczaZmiana.txt", 0, true);

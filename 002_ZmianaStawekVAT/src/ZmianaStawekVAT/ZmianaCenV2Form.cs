@@ -1,12 +1,17 @@
 using System;
 using System.ComponentModel;
+using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
+using Telvotia.DBUtils;
 
 namespace ZmianaStawekVAT
 {
-    public class ZmianaCenV2Form : Form
+    public class ZmianaCenV2Form : Telvotia.Forms.TworForm
     {
+        public int m_nIdPrzeceny;
+        public String m_strListaIdow;
 
         public ZmianaCenV2Form()
         {
@@ -15,7 +20,158 @@ namespace ZmianaStawekVAT
 
         private void ZmianaCenV2Form_Load(object sender, EventArgs e)
         {
+            String strSql = "";
+            for (int i = 1; i <= 10; i++)
+            {
+                strSql += (i > 1 ? " UNION ALL " : "") + "select " + i.ToString() + " As Nr,twp_NazwaCeny" + i.ToString() + " As Cena FROM tw_Parametr WHERE twp_NazwaCeny" + i.ToString() + " <> ''";
+            }
+            DataTable dt = Sql.TableFromQuery(strSql, _sqlConn);
 
+            tworDBComboBox3.AddItem("kartotekowa", 0);
+            foreach (DataRow dr in dt.Rows)
+            {
+                chCenyDoPrzeliczenia.AddItem(dr["Cena"].ToString(), Convert.ToInt32(dr["Nr"]));
+                tworDBComboBox3.AddItem(dr["Cena"].ToString(), Convert.ToInt32(dr["Nr"]));
+            }
+            tworDBComboBox3.SelectedIndex = 0;
+
+            cbNarzut.AddItem("wg narzutów", 1);
+            cbNarzut.AddItem("wg marż", 0);
+            cbNarzut.SelectedIndex = 0;
+
+            cbNettoBrutto_Stala.AddItem("netto", 1);
+            cbNettoBrutto_Stala.AddItem("brutto", 0);
+            cbNettoBrutto_Stala.SelectedIndex = 0;
+
+            cbNettoBrutto_Procent.AddItem("netto", 1);
+            cbNettoBrutto_Procent.AddItem("brutto", 0);
+            cbNettoBrutto_Procent.SelectedIndex = 0;
+
+            cbRodzajPrzycinaniaKoncowki.AddItem("w górę", 1);
+            cbRodzajPrzycinaniaKoncowki.AddItem("w dół", 0);
+            cbRodzajPrzycinaniaKoncowki.SelectedIndex = 0;
+
+            chCenaKartotekowa.Checked = true;
+        }
+
+        private void button1_Click(object sender, EventArgs e)
+        {
+            DialogResult = DialogResult.Cancel;
+            Close();
+        }
+
+        private void button2_Click(object sender, EventArgs e)
+        {
+            String strCeny = "," + chCenyDoPrzeliczenia.GetCurrentVal().ToString() + ",";
+            if ((strCeny == ",,") && !(chCenaKartotekowa.Checked && !chPrzeliczajPozostaleCeny.Checked))
+            {
+                Telvotia.Utlis.ShowWarning("Należy zaznaczyć CENY do przeliczenia");
+                return;
+            }
+
+            Telvotia.Controls.TworTextBox txtWartosc = chCenaKartotekowa.Checked ? txtNowaKartotekowa : chUstawStalaWartosc.Checked ? txtNowaStalaWartosc : cbZmienOProcent.Checked ? txtZmianaWartoscProcent : chZmianaMarzy.Checked ? txtWartoscMarzy : cbZmienWgWybranej.Checked ? tworTextBox4 : txtKoncowkaCeny;
+            decimal cyWartosc;
+            if (!decimal.TryParse(txtWartosc.Text.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out cyWartosc) || (chZmianaMarzy.Checked && (cyWartosc >= 100)))
+            {
+                Telvotia.Utlis.ShowWarning(chZmianaMarzy.Checked ? "Należy podać prawidłową wartość marży (mniejszą niż 100)" : "Należy podać prawidłową wartość liczbową");
+                return;
+            }
+            String strWartosc = cyWartosc.ToString(CultureInfo.InvariantCulture);
+
+            decimal cyOkres = 1;
+            while (cyOkres <= cyWartosc)
+            {
+                cyOkres *= 10;
+            }
+
+            if (chCenaKartotekowa.Checked)
+            {
+                Wykonaj("tcf_CenaNetto0 = " + strWartosc);
+            }
+
+            for (int i = 1; i <= 10; i++)
+            {
+                String strNetto = "tcf_CenaNetto" + i.ToString();
+                String strBrutto = "tcf_CenaBrutto" + i.ToString();
+                bool bZaznaczona = strCeny.IndexOf("," + i.ToString() + ",") >= 0;
+                bool bZmienionoNetto = true;
+                String strSet = null;
+
+                if (chCenaKartotekowa.Checked)
+                {
+                    bZmienionoNetto = bZaznaczona && chPrzeliczajPozostaleCeny.Checked;
+                    if (bZmienionoNetto)
+                    {
+                        if ((int)cbNarzut.GetCurrentVal() == 1)
+                            strSet = strNetto + " = ROUND(tcf_CenaNetto0 * (100 + tcf_Narzut" + i.ToString() + ") / 100.00,2)";
+                        else
+                            strSet = strNetto + " = ROUND(tcf_CenaNetto0 / (1 - tcf_Marza" + i.ToString() + " / 100.00),2)";
+                    }
+                }
+                else if (!bZaznaczona)
+                {
+                    continue;
+                }
+                else if (chUstawStalaWartosc.Checked)
+                {
+                    bZmienionoNetto = (int)cbNettoBrutto_Stala.GetCurrentVal() == 1;
+                    strSet = (bZmienionoNetto ? strNetto : strBrutto) + " = " + strWartosc;
+                }
+                else if (cbZmienOProcent.Checked)
+                {
+                    bZmienionoNetto = (int)cbNettoBrutto_Procent.GetCurrentVal() == 1;
+                    String strKolumna = bZmienionoNetto ? strNetto : strBrutto;
+                    strSet = strKolumna + " = ROUND(" + strKolumna + " * (100 + " + strWartosc + ") / 100.00,2)";
+                }
+                else if (chZmianaMarzy.Checked)
+                {
+                    strSet = strNetto + " = ROUND(tcf_CenaNetto0 / (1 - " + strWartosc + " / 100.00),2)";
+                }
+                else if (cbZmienWgWybranej.Checked)
+                {
+                    strSet = strNetto + " = ROUND(tcf_CenaNetto" + tworDBComboBox3.GetCurrentVal().ToString() + " * (100 + " + strWartosc + ") / 100.00,2)";
+                }
+                else
+                {
+                    bZmienionoNetto = false;
+                    strSet = strBrutto + " = " + ((int)cbRodzajPrzycinaniaKoncowki.GetCurrentVal() == 1 ? "CEILING" : "FLOOR") + "((" + strBrutto + " - " + strWartosc + ") / " + cyOkres.ToString() + ") * " + cyOkres.ToString() + " + " + strWartosc;
+                }
+
+                if (strSet != null)
+                {
+                    Wykonaj(strSet);
+                }
+                ZmienCene(i, bZmienionoNetto);
+                if (chZmianaMarzy.Checked)
+                {
+                    Wykonaj("tcf_Marza" + i.ToString() + " = " + strWartosc);
+                }
+            }
+
+            DialogResult = DialogResult.OK;
+            Close();
+        }
+
+        private void Wykonaj(String strSet)
+        {
+            Sql.ExecuteCommand("UPDATE twsf_PrzecenaTowar SET " + strSet + " WHERE tcf_IdPrzeceny = " + m_nIdPrzeceny.ToString() + " AND tcf_IdTowar IN " + m_strListaIdow, _sqlConn);
+        }
+
+        // jak MainForm.ZmienCene, dla wszystkich towarów z listy
+        private void ZmienCene(int nNrCeny, bool bZmienionoNetto)
+        {
+            String strNr = nNrCeny.ToString();
+            if (bZmienionoNetto)
+            {
+                Wykonaj("tcf_CenaBrutto" + strNr + " = ROUND(tcf_CenaNetto" + strNr + " + (SELECT (tcf_CenaNetto" + strNr + " * vat_Stawka)/100.00 FROM sl_StawkaVat WHERE vat_Id = tcf_VatIdSprzedazy),2)");
+            }
+            else
+            {
+                Wykonaj("tcf_CenaNetto" + strNr + " = ROUND(100 * tcf_CenaBrutto" + strNr + " / (100 + (SELECT vat_Stawka FROM sl_StawkaVat WHERE vat_Id = tcf_VatIdSprzedazy)),2)");
+            }
+            Wykonaj("tcf_Zysk" + strNr + " = ROUND(tcf_CenaNetto" + strNr + " - tcf_CenaNetto0,2), " +
+                "tcf_Marza" + strNr + " = ROUND((100 * (tcf_CenaNetto" + strNr + " - tcf_CenaNetto0)) / ISNULL(NULLIF(tcf_CenaNetto" + strNr + ",0),1),2), " +
+                "tcf_Narzut" + strNr + " = ROUND((100 * (tcf_CenaNetto" + strNr + " - tcf_CenaNetto0)) / ISNULL(NULLIF(tcf_CenaNetto0,0),1),2)");
         }
 
 		private System.ComponentModel.IContainer components;
@@ -281,6 +437,7 @@ namespace ZmianaStawekVAT
 			this.button2.TabIndex = 22;
 			this.button2.Text = "OK";
 			this.button2.UseVisualStyleBackColor = true;
+			this.button2.Click += new System.EventHandler(this.button2_Click);
 			// 
 			// button1
 			// 
@@ -291,6 +448,7 @@ namespace ZmianaStawekVAT
 			this.button1.TabIndex = 23;
 			this.button1.Text = "Anuluj";
 			this.button1.UseVisualStyleBackColor = true;
+			this.button1.Click += new System.EventHandler(this.button1_Click);
 			// 
 			// cbRodzajPrzycinaniaKoncowki
 			// 
