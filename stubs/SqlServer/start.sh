@@ -31,9 +31,10 @@ if ! jest_baza; then
 fi
 
 if ! odpowiada "$PORT"; then
-  dotnet build -c Release -nologo -v q SqlServer.csproj >/tmp/sqlserver-stub-build.log 2>&1 ||
+  dotnet build -c Release -nologo -v q SqlServer.csproj >/tmp/sqlserver-stub-build.log 2>&1 3>&- ||
     { cat /tmp/sqlserver-stub-build.log >&2; exit 1; }
-  nohup dotnet bin/Release/net10.0/SqlServer.dll "$PORT" </dev/null >"$LOG" 2>&1 &
+  # bez deskryptora 3: flock (np. flock /tmp/przeceny-build.lock bash start.sh) trzyma na nim blokadę, serwer w tle by ją przejął
+  nohup dotnet bin/Release/net10.0/SqlServer.dll "$PORT" </dev/null >"$LOG" 2>&1 3>&- &
   echo $! >/tmp/sqlserver-stub.pid
   for i in $(seq 60); do odpowiada "$PORT" && break; sleep 0.5; done
   odpowiada "$PORT" || { echo "Serwer TDS nie odpowiada na porcie $PORT, log: $LOG" >&2; tail "$LOG" >&2; exit 1; }

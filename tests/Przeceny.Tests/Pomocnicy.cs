@@ -30,7 +30,8 @@ namespace Przeceny.Tests
                 if (!f.Modal || !f.Visible || m_obsluzone.Contains(f)) continue;
                 m_obsluzone.Add(f);
                 Teksty.Add(f.Text + ": " + string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)));
-                if (m_odpowiedzi.Count > 0) m_odpowiedzi.Dequeue()(f);
+                // BeginInvoke: odpowiedź, która otwiera kolejne okno, nie blokuje następnych taktów timera (Mono)
+                if (m_odpowiedzi.Count > 0) { Action<Form> odp = m_odpowiedzi.Dequeue(); f.BeginInvoke((Action)(() => odp(f))); }
                 else f.Close();
                 return;
             }
