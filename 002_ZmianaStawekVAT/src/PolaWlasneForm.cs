@@ -3,11 +3,8 @@ using System.Data.SqlClient;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using Telvotia.Sim.Forms;
-using Telvotia.Sim.DataStructures;
 using Telvotia.Controls;
 using Telvotia.DBUtils;
-using Telvotia.Sim.Classes;
 
 namespace ZmianaStawekVAT
 {

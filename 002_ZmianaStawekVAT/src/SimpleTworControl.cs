@@ -1,12 +1,7 @@
 using System.Data.SqlClient;
 using System.Windows.Forms;
 
-using Telvotia.UsefulForms;
-using Telvotia.Sim.Forms;
-using Telvotia.Sim.Classes;
 using Telvotia.Controls;
-using Telvotia.Sim.DataStructures;
-using Telvotia.Sim.Crypto;
 
 
 

@@ -1328,7 +1328,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
                     return;
                 }
 
-                CenyForm cf = new CenyForm();
+                ZmianaCenV2Form cf = new ZmianaCenV2Form();
                 cf.SetConnection(this._sqlConn);
 
                 cf.m_nIdPrzeceny = int.Parse(this._idPrzeceny.GetCurrentVal().ToString());
@@ -2120,7 +2120,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
           {
               this._bDataInitialized = false;
 
-              int nIdTowaru = ((int)this.towaryGrid.Rows[nRow].Cells["tw_id"].Value);
+              int nIdTowaru = ((int)this.towaryGrid.Rows[nRow].Cells["tw_Id"].Value);
 
               DataTable dt = Telvotia.DBUtils.Sql.TableFromQuery("SELECT tcf_CenaNetto"+nNrCeny.ToString() +" As Netto,tcf_CenaBrutto"+nNrCeny.ToString() +" As Brutto,tcf_Marza"+nNrCeny.ToString() +" As Marza FROM twsf_PrzecenaTowar WHERE tcf_IdTowar = " + nIdTowaru.ToString() + " AND tcf_IdPrzeceny = " + this._idPrzeceny.GetCurrentVal().ToString(), _sqlConn);
 
