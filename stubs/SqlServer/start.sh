@@ -30,6 +30,10 @@ if ! jest_baza; then
     { $PG dropdb subiekt; echo "Błąd przy zakładaniu bazy subiekt" >&2; exit 1; }
 fi
 
+# nowa baza ma nowe OID typów (citext): serwer uruchomiony przy starej bazie trzyma je w pamięci Npgsql, więc startuje od nowa
+if [ "$1" = --fresh ] && [ -f /tmp/sqlserver-stub.pid ] && kill "$(cat /tmp/sqlserver-stub.pid)" 2>/dev/null; then
+  for i in $(seq 20); do odpowiada "$PORT" || break; sleep 0.5; done
+fi
 if ! odpowiada "$PORT"; then
   dotnet build -c Release -nologo -v q SqlServer.csproj >/tmp/sqlserver-stub-build.log 2>&1 3>&- ||
     { cat /tmp/sqlserver-stub-build.log >&2; exit 1; }

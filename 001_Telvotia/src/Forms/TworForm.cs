@@ -21,6 +21,7 @@ namespace Telvotia.Forms
         protected Hashtable _tworDynCombos = new Hashtable();
         protected Hashtable _tworGrids = new Hashtable();
         private Hashtable m_KluczeGridow = new Hashtable();
+        private Hashtable m_UsunieteKolumny = new Hashtable();
         private bool m_bUstawianieGrida = false;
 
         public TworForm()
@@ -50,6 +51,14 @@ namespace Telvotia.Forms
             grid.setKeyName(m_KluczeGridow[grid].ToString());
             // pod Mono każde nowe DataSource tworzy kolumny od nowa - ustawienia nakładamy po każdym wiązaniu danych
             grid.DataBindingComplete += new DataGridViewBindingCompleteEventHandler(this.grid_DataBindingComplete);
+            m_UsunieteKolumny[grid] = new Hashtable();
+            grid.ColumnRemoved += new DataGridViewColumnEventHandler(this.grid_ColumnRemoved);
+        }
+
+        // .NET przy nowym DataSource zachowuje pasujące kolumny, Mono tworzy je od nowa - zapamiętujemy usunięte
+        private void grid_ColumnRemoved(object sender, DataGridViewColumnEventArgs e)
+        {
+            ((Hashtable)m_UsunieteKolumny[sender])[e.Column.Name] = e.Column;
         }
 
         private RegistryKey KluczFormy()
@@ -127,10 +136,34 @@ namespace Telvotia.Forms
             m_bUstawianieGrida = true;
             try
             {
+                Hashtable usuniete = (Hashtable)m_UsunieteKolumny[grid];
                 grid.LoadDefaultSettings();
-                grid.LoadColumnSettings();
-                UstawKolejnoscZRejestru(grid);
-                grid.LoadColumnsWidth();
+                if (usuniete.Count == 0)
+                {
+                    // pierwsze wiązanie: ustawienia zapisane w rejestrze
+                    grid.LoadColumnSettings();
+                    UstawKolejnoscZRejestru(grid);
+                    grid.LoadColumnsWidth();
+                }
+                else
+                {
+                    // odświeżenie: kolumny i filtr takie, jakie były przed nim
+                    foreach (DataGridViewColumn c in grid.Columns)
+                    {
+                        DataGridViewColumn stara = (DataGridViewColumn)usuniete[c.Name];
+                        if (stara == null)
+                            continue;
+                        c.Visible = stara.Visible;
+                        c.ReadOnly = stara.ReadOnly;
+                        c.Width = stara.Width;
+                        c.HeaderText = stara.HeaderText;
+                        c.DefaultCellStyle = stara.DefaultCellStyle;
+                    }
+                    usuniete.Clear();
+                    if (grid.m_bFilterOn)
+                        ((System.Data.DataTable)grid.DataSource).DefaultView.RowFilter = grid.m_strFilterPhrase;
+                    UstawKolejnoscZRejestru(grid);
+                }
             }
             catch (Exception ex)
             {
