@@ -22,7 +22,7 @@ namespace Telvotia.Forms
         protected Hashtable _tworGrids = new Hashtable();
         private Hashtable m_KluczeGridow = new Hashtable();
         private Hashtable m_UsunieteKolumny = new Hashtable();
-        private bool m_bUstawianieGrida = false;
+        private Hashtable m_ZrodlaGridow = new Hashtable();
 
         public TworForm()
         {
@@ -129,16 +129,18 @@ namespace Telvotia.Forms
 
         private void grid_DataBindingComplete(object sender, DataGridViewBindingCompleteEventArgs e)
         {
-            // sortowanie i filtr z LoadColumnSettings/LoadColumnsWidth wiążą dane ponownie
-            if (m_bUstawianieGrida)
-                return;
             TworGrid grid = (TworGrid)sender;
-            m_bUstawianieGrida = true;
+            // sortowanie i filtr wiążą ponownie to samo źródło - ustawienia nakładamy tylko po nowym DataSource
+            if (grid.DataSource == m_ZrodlaGridow[grid])
+                return;
+            bool bPierwsze = m_ZrodlaGridow[grid] == null;
+            m_ZrodlaGridow[grid] = grid.DataSource;
             try
             {
                 Hashtable usuniete = (Hashtable)m_UsunieteKolumny[grid];
-                grid.LoadDefaultSettings();
-                if (usuniete.Count == 0)
+                if (bPierwsze || usuniete.Count > 0)
+                    grid.LoadDefaultSettings();
+                if (bPierwsze)
                 {
                     // pierwsze wiązanie: ustawienia zapisane w rejestrze
                     grid.LoadColumnSettings();
@@ -159,11 +161,12 @@ namespace Telvotia.Forms
                         c.HeaderText = stara.HeaderText;
                         c.DefaultCellStyle = stara.DefaultCellStyle;
                     }
-                    usuniete.Clear();
+                    if (usuniete.Count > 0)
+                        UstawKolejnoscZRejestru(grid);
                     if (grid.m_bFilterOn)
                         ((System.Data.DataTable)grid.DataSource).DefaultView.RowFilter = grid.m_strFilterPhrase;
-                    UstawKolejnoscZRejestru(grid);
                 }
+                usuniete.Clear();
             }
             catch (Exception ex)
             {
@@ -172,7 +175,6 @@ namespace Telvotia.Forms
             finally
             {
                 grid.HideTotallyHidden();
-                m_bUstawianieGrida = false;
             }
         }
 

@@ -84,6 +84,7 @@ namespace ZmianaStawekVAT
                 cyOkres *= 10;
             }
 
+            m_strSQL = "";
             if (chCenaKartotekowa.Checked)
             {
                 Wykonaj("tcf_CenaNetto0 = " + strWartosc);
@@ -148,13 +149,22 @@ namespace ZmianaStawekVAT
                 }
             }
 
+            if (!Sql.ExecuteCommand(m_strSQL, _sqlConn))
+            {
+                Telvotia.TworLog.getInstance().SimpleWriteToLogAppend("Błąd SQL: " + m_strSQL, "ZmianaCen.txt", 0, true);
+                Telvotia.Utlis.ShowWarning("Przy aktualizacji wystąpił błąd, szczegóły w pliku ZmianaCen.txt");
+                return;
+            }
             DialogResult = DialogResult.OK;
             Close();
         }
 
+        // polecenia zmiany cen zbierane w jedno wywołanie, wykonywane po kolei
+        private String m_strSQL;
+
         private void Wykonaj(String strSet)
         {
-            Sql.ExecuteCommand("UPDATE twsf_PrzecenaTowar SET " + strSet + " WHERE tcf_IdPrzeceny = " + m_nIdPrzeceny.ToString() + " AND tcf_IdTowar IN " + m_strListaIdow, _sqlConn);
+            m_strSQL += "UPDATE twsf_PrzecenaTowar SET " + strSet + " WHERE tcf_IdPrzeceny = " + m_nIdPrzeceny.ToString() + " AND tcf_IdTowar IN " + m_strListaIdow + ";\n";
         }
 
         // jak MainForm.ZmienCene, dla wszystkich towarów z listy
