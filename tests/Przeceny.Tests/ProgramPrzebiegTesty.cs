@@ -224,6 +224,10 @@ namespace Przeceny.Tests
             using (ProgramPomocnik p = new ProgramPomocnik())
             {
                 int nId = p.NowaPrzecena("Usuwanie", 3, 4);
+                // w wersji demo "zaznacz wszystkie" nie zaznacza kilku towarów (jak DataGridView.SelectAll w .NET bez MultiSelect)
+                ProgramPomocnik.Klik(p.Okno, "lnkSelectAll");
+                Assert.True(p.Siatka.SelectedCells.Cast<DataGridViewCell>().Select(c => c.RowIndex).Union(
+                    p.Siatka.SelectedRows.Cast<DataGridViewRow>().Select(r => r.Index)).Distinct().Count() <= 1);
                 p.Siatka.ClearSelection();
                 p.Siatka.CurrentCell = p.Wiersz(3).Cells["Symbol"];
                 p.Klik("linkLabel2");

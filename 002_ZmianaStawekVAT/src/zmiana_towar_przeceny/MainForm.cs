@@ -1129,7 +1129,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
 
         private void lnkSelectAll_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            this.towaryGrid.SelectAll();
+            if (this.towaryGrid.MultiSelect) this.towaryGrid.SelectAll();
         }
 
         private void lnkDeselectAll_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
