@@ -17,7 +17,7 @@ runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.e
 export HOME=$(mktemp -d) MONO_REGISTRY_PATH=$(mktemp -d) FTP_KATALOG=$ftpdir
 wynik=$(mktemp)
 xvfb-run -a mono "$runner" \
-  tests/Przeceny.Tests/bin/Debug/net48/Przeceny.Tests.dll -parallel none -noshadow -xml "$wynik" || true
+  tests/Przeceny.Tests/bin/Debug/net48/Przeceny.Tests.dll -parallel none -noshadow -noappdomain -xml "$wynik" || true
 zal=$(grep -o 'passed="[0-9]*"' "$wynik" | head -1 | tr -dc 0-9); nie=$(grep -o 'failed="[0-9]*"' "$wynik" | head -1 | tr -dc 0-9)
 echo "${zal:-0} passed, ${nie:-1} failed"
 [ "${nie:-1}" = 0 ] && [ "${zal:-0}" -gt 0 ]
