@@ -49,7 +49,7 @@ namespace Telvotia
                 }
                 catch (Exception err)
                 {
-
+                    objFS.Close();
                     TworLog.getInstance().SimpleWriteToLogAppend("Upload Error: " + err.Message, "Errors.txt", 0, true);
                     return false;
                 }
@@ -102,6 +102,7 @@ namespace Telvotia
         public static bool DownloadFileFromFTP(string ftpUserID, string ftpPassword, string ftpServer, string ftpPath, string local_filePath, string local_fileName)
         {
             FtpWebResponse response = null;
+            FileStream localFileStream = null;
             try
             {
 
@@ -129,7 +130,7 @@ namespace Telvotia
                 const int buffer_size = 2048;
                 byte[] buffer = new byte[buffer_size];
 
-                FileStream localFileStream = new FileStream(local_filePath + "\\" + local_fileName, FileMode.Create);
+                localFileStream = new FileStream(local_filePath + "\\" + local_fileName, FileMode.Create);
 
                 bytes_read = ftpStream.Read(buffer, 0, buffer_size);
 
@@ -151,6 +152,8 @@ namespace Telvotia
             }
             catch (Exception errFTP)
             {
+                if (localFileStream != null)
+                    localFileStream.Close();
                 if (response != null)
                     response.Close();
 
@@ -191,6 +194,10 @@ namespace Telvotia
                     line = reader.ReadLine();
                 }
 
+                reader.Close();
+                response.Close();
+                if (result.Length == 0)
+                    return new string[0];
                 result.Remove(result.ToString().LastIndexOf('\n'), 1);
                 downloadFiles = result.ToString().Split('\n');
                 return downloadFiles;

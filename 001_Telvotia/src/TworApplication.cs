@@ -293,6 +293,8 @@ namespace Telvotia
                 rkObjSub = rkObjMain.CreateSubKey("Telvotia\\" + TworApplication.getInstance().GetName());
 
             rkObjSub.SetValue(strKeyName, nValue);
+            rkObjSub.Close();
+            rkObjMain.Close();
 
         }
 
@@ -309,6 +311,8 @@ namespace Telvotia
                 rkObjSub = rkObjMain.CreateSubKey("Telvotia\\" + TworApplication.getInstance().GetName());
 
             rkObjSub.SetValue(strKeyName, strValue);
+            rkObjSub.Close();
+            rkObjMain.Close();
 
         }
 
@@ -317,7 +321,7 @@ namespace Telvotia
             Microsoft.Win32.RegistryKey rkObj;
 
             rkObj = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
-            rkObj = rkObj.OpenSubKey("Telvotia\\" + TworApplication.getInstance().GetName() , true);
+            rkObj = rkObj.CreateSubKey("Telvotia\\" + TworApplication.getInstance().GetName());
             rkObj.SetValue(strKeyName, nValue);
 
         }
@@ -328,7 +332,7 @@ namespace Telvotia
             Microsoft.Win32.RegistryKey rkObj;
 
             rkObj = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
-            rkObj = rkObj.OpenSubKey("Telvotia\\" + TworApplication.getInstance().GetName(), true);
+            rkObj = rkObj.CreateSubKey("Telvotia\\" + TworApplication.getInstance().GetName());
             rkObj.SetValue(strKeyName, strValue);
         }
 

@@ -284,14 +284,17 @@ namespace Telvotia.Grid
                 return;
             try
             {
+                SqlCommand guCommand = new SqlCommand();
                 foreach (Object key in _tworControls.Keys)
                 {
                     TworControl control = (TworControl)_tworControls[key];
-                    query = query.Replace(key.ToString(), control.GetCurrentVal().ToString());
+                    query = WstawParametr(query, key.ToString(), control.GetCurrentVal(), guCommand.Parameters);
                 }
 
                 DataTable guTable = new DataTable();
-                SqlDataAdapter guAdapter = new SqlDataAdapter(query, sqlConn);
+                guCommand.CommandText = query;
+                guCommand.Connection = sqlConn;
+                SqlDataAdapter guAdapter = new SqlDataAdapter(guCommand);
                 guAdapter.Fill(guTable);
                         DataGridViewColumn oCol = null;
                         System.Windows.Forms.SortOrder oSort = System.Windows.Forms.SortOrder.None;
@@ -330,14 +333,17 @@ namespace Telvotia.Grid
             string query = _strQuery;
             try
             {
+                SqlCommand guCommand = new SqlCommand();
                 foreach (Object key in _tworControls.Keys)
                 {
                     TworControl control = (TworControl)_tworControls[key];
-                    query = query.Replace(key.ToString(), control.GetCurrentVal().ToString());
+                    query = WstawParametr(query, key.ToString(), control.GetCurrentVal(), guCommand.Parameters);
                 }
 
                 DataTable guTable = new DataTable();
-                SqlDataAdapter guAdapter = new SqlDataAdapter(query, sqlConn);
+                guCommand.CommandText = query;
+                guCommand.Connection = sqlConn;
+                SqlDataAdapter guAdapter = new SqlDataAdapter(guCommand);
                 guAdapter.SelectCommand.CommandTimeout = 999999;
                 guAdapter.Fill(guTable);
                 this.DataSource = guTable;
@@ -346,6 +352,15 @@ namespace Telvotia.Grid
             {
                 TworLog.getInstance().SimpleWriteToLogAppend("BŁĄD przy odświeżaniu grida: " + query, "Errors.txt", 0, true);
             }
+        }
+
+        // wartość kontrolki trafia do zapytania jako parametr; w nazwie kolumny [...] jako tekst z podwojonym ']'
+        private static string WstawParametr(string query, string strKlucz, object oWartosc, SqlParameterCollection parametry)
+        {
+            string strParametr = "@p" + parametry.Count;
+            parametry.AddWithValue(strParametr, oWartosc);
+            return System.Text.RegularExpressions.Regex.Replace(query, @"\[(?:[^\]]|\]\])*\]|" + System.Text.RegularExpressions.Regex.Escape(strKlucz),
+                m => m.Value == strKlucz ? strParametr : m.Value.Replace(strKlucz, Convert.ToString(oWartosc).Replace("]", "]]")));
         }
 
         public void ReInitializePrint()
@@ -553,6 +568,7 @@ namespace Telvotia.Grid
             oProgramF.SetConnection(_sqlConn);
             oProgramF.lblWersja.Text = TworApplication.getInstance().GetVersion();
             oProgramF.ShowDialog();
+            oProgramF.Dispose();
         }
 
         private void DrukujListe()
@@ -566,7 +582,7 @@ namespace Telvotia.Grid
             }
             catch (Exception ex)
             {
-
+                Utlis.ShowWarning("Błąd drukowania: " + ex.Message);
             }
         }
 
@@ -618,6 +634,7 @@ namespace Telvotia.Grid
             }
             catch (Exception e2)
             {
+                Utlis.ShowWarning("Błąd filtrowania: " + e2.Message);
             }
 
         }
@@ -892,8 +909,11 @@ namespace Telvotia.Grid
                 c.Visible = bool.Parse(strVisible);
 
                 int iDisplayIndex = (int)rkColumnSettings.GetValue("DisplayIndex", c.DisplayIndex);
-                columnsSettings.Add(iDisplayIndex, c);
+                if (!columnsSettings.ContainsKey(iDisplayIndex))
+                    columnsSettings.Add(iDisplayIndex, c);
+                rkColumnSettings.Close();
             }
+            hklmSoftware.Close();
 
             for (int i = 0; i < columnsSettings.Count; i++)
             {
@@ -962,7 +982,9 @@ namespace Telvotia.Grid
 
                 rkColumnSettings.SetValue("CellColor", c.DefaultCellStyle.ForeColor.ToArgb().ToString());
                 rkColumnSettings.SetValue("CellBackColor", c.DefaultCellStyle.BackColor.ToArgb().ToString());
+                rkColumnSettings.Close();
             }
+            hklmSoftware.Close();
         }
 
         public void copyToClipboard()
@@ -1002,7 +1024,7 @@ namespace Telvotia.Grid
                             {
                                 if (dgvRow.Cells[i].Value.ToString().IndexOf("\n") >= 0)
                                 {
-                                    sb.Append(dgvRow.Cells[i].Value.ToString().Replace("\r\n", " ") + "\t");
+                                    sb.Append(dgvRow.Cells[i].Value.ToString().Replace("\r\n", " ").Replace("\n", " ") + "\t");
                                 }
                                 else
                                 {
@@ -1110,7 +1132,7 @@ namespace Telvotia.Grid
                 {
                     if (dgvRow.Cells[strColName].Value != DBNull.Value)
                     {
-                        wynik += (decimal)dgvRow.Cells[strColName].Value;
+                        wynik += Convert.ToDecimal(dgvRow.Cells[strColName].Value);
                     }
                 }
 

@@ -24,7 +24,7 @@ namespace ZmianaStawekVAT
 
 		public virtual object GetCurrentVal()
 		{
-			return objValue.ToString();
+			return objValue == null ? null : objValue.ToString();
 		}
 
 		private string GetSpecialTag()

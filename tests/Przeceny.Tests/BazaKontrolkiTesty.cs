@@ -61,7 +61,18 @@ namespace Przeceny.Tests
                 grid.SetQuery("SELECT tw_Id FROM tw_BrakTabeli WHERE tw_IdGrupa = #GRUPA#");
                 grid.RefreshGrid(_sqlConn);
                 Assert.Equal(3, grid.Rows.Count);
-                Assert.Contains(UstawieniaBazy.Bledy(), s => s.EndsWith("SELECT tw_Id FROM tw_BrakTabeli WHERE tw_IdGrupa = 3"));
+                Assert.Contains(UstawieniaBazy.Bledy(), s => s.EndsWith("SELECT tw_Id FROM tw_BrakTabeli WHERE tw_IdGrupa = @p0"));
+
+                // wpisany tekst trafia do zapytania jako wartość, w nazwie kolumny jako tekst
+                TworTextBox txtSymbol = new TworTextBox { Text = "HER-002" };
+                grid.AddToControlsHashtable(txtSymbol, "#SYMBOL#");
+                grid.SetQuery("SELECT tw_Id, tw_Symbol, tw_Nazwa AS [Nazwa #SYMBOL#] FROM tw__Towar WHERE tw_Symbol = #SYMBOL#");
+                grid.RefreshGrid(_sqlConn);
+                Assert.Equal(new[] { "HER-002" }, Symbole(grid));
+                Assert.NotNull(grid.Columns["Nazwa HER-002"]);
+                txtSymbol.Text = "KAW-001";
+                grid.RefreshGridNoTimeout(_sqlConn);
+                Assert.Equal(new[] { "KAW-001" }, Symbole(grid));
             }
         }
 

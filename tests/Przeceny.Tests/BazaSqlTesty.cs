@@ -139,7 +139,11 @@ namespace Przeceny.Tests
             // po zatwierdzeniu połączenie działa dalej bez transakcji
             Assert.Equal(2, Sql.GetValueFromQuery("select count(*) from sl_Magazyn", _sqlConn));
             using (SqlConnection sqlConn = Baza.Otworz())
+            {
                 Assert.Null(Sql.DataTableFromQueryNoLock("SELECT mag_Symbol FROM sl_BrakTabeli", sqlConn));
+                // transakcja po błędzie wycofana: połączenie działa dalej
+                Assert.Equal(2, Sql.DataTableFromQueryNoLock("SELECT mag_Symbol FROM sl_Magazyn", sqlConn).Rows.Count);
+            }
         }
 
         [Fact]

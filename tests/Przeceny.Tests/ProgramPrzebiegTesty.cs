@@ -51,6 +51,9 @@ namespace Przeceny.Tests
         {
             TworApplication.getInstance().SetName(ProgramPomocnik.PROGRAM);
             Registry.CurrentUser.DeleteSubKeyTree("Software\\Telvotia\\" + ProgramPomocnik.PROGRAM, false);
+            // przed połączeniem przecena nie jest wybrana
+            using (ZmianaStawekVAT.MainForm f = new ZmianaStawekVAT.MainForm())
+                Assert.Null(ProgramPomocnik.Pole<ZmianaStawekVAT.SimpleTworControl>(f, "_idPrzeceny").GetCurrentVal());
             using (ProgramPomocnik p = new ProgramPomocnik(false, Logowanie(true), Okna.Klik("No")))
             {
                 Assert.StartsWith("Parametry serwera", p.Komunikaty[0]);
@@ -193,7 +196,7 @@ namespace Przeceny.Tests
         {
             using (ProgramPomocnik p = new ProgramPomocnik())
             {
-                int nId = p.NowaPrzecena("Edycja", 1);
+                int nId = p.NowaPrzecena("Edycja", 1, 3);
                 DataGridViewRow rw = p.Wiersz(1);
                 p.Edytuj(1, DETAL, 70.00m);
                 Assert.Equal(86.10m, rw.Cells["Cena Detaliczna brutto - po przecenie"].Value);
@@ -215,6 +218,11 @@ namespace Przeceny.Tests
                 Assert.Equal(48.45m, rw.Cells["Marża cena Detaliczna - po przecenie"].Value);
                 Assert.Equal(119.31m, Cena(nId, 1, "tcf_CenaBrutto1"));
                 Assert.Equal(15.25m, Cena(nId, 1, "tcf_Marza2"));
+                // towar usunięty z przeceny w innym oknie: błąd przy jego wierszu nie wyłącza zapisu zmian innych towarów
+                Wykonaj("DELETE FROM twsf_PrzecenaTowar WHERE tcf_IdTowar = 1 AND tcf_IdPrzeceny = " + nId);
+                p.Edytuj(1, DETAL, 71.00m);
+                p.Edytuj(3, DETAL, 6.00m);
+                Assert.Equal(6.00m, Cena(nId, 3, "tcf_CenaNetto1"));
             }
         }
 
@@ -330,6 +338,12 @@ namespace Przeceny.Tests
                     // bez potwierdzenia nic się nie zmienia
                     p.Klik("zatwierdźPrzecenęToolStripMenuItem", ProgramPomocnik.Wpisz("OK", "txtHaslo", "abcd"), Okna.Klik("No"));
                     Assert.Equal("Niezrealizowana", p.Tekst("lblStanRealizacji"));
+                    Assert.Equal(15.00m, Wartosc("SELECT tc_CenaNetto1 FROM tw_Cena WHERE tc_IdTowar = 9"));
+                    // błąd bazy w trakcie zatwierdzania: ostrzeżenie zamiast "Aktualizacja zakończona"
+                    p.Klik("zatwierdźPrzecenęToolStripMenuItem", ProgramPomocnik.Wpisz("OK", "txtHaslo", "abcd"),
+                        f => { p.Okno._sqlConn.Close(); Okna.Klik("Yes")(f); }, Okna.Klik("OK"));
+                    p.Okno._sqlConn.Open();
+                    Assert.Equal("Uwaga: Przy aktualizacji wystąpił błąd, szczegóły w pliku Errors.txt", p.Komunikaty[2]);
                     Assert.Equal(15.00m, Wartosc("SELECT tc_CenaNetto1 FROM tw_Cena WHERE tc_IdTowar = 9"));
                     // złe hasło odrzucone, okno hasła zostaje; "abcd" i potwierdzenie
                     p.Klik("zatwierdźPrzecenęToolStripMenuItem", f =>

@@ -140,6 +140,18 @@ namespace Przeceny.Tests
                 Assert.Equal(0, Convert.ToInt32(Wartosc(p, "select tcf_JakPrzySp from twsf_PrzecenaTowar where tcf_IdTowar = 1 and tcf_IdPrzeceny = " + nId)));
                 Assert.Equal("5", p.Wiersz(3).Cells["Vat sprzedaży - po przecenie"].Value);
                 Assert.Equal(4.83m, p.Wiersz(3).Cells["Cena Detaliczna brutto - po przecenie"].Value);
+                // błąd bazy przy zapisie: ostrzeżenie, okno zostaje otwarte
+                bool bOtwarte = false;
+                p.Klik("zmieńStawkiVATToolStripMenuItem", f =>
+                {
+                    p.Okno._sqlConn.Close();
+                    Okna.Klik("OK")(f);
+                    bOtwarte = f.Visible;
+                    Okna.Klik("Anuluj")(f);
+                }, Okna.Klik("OK"));
+                p.Okno._sqlConn.Open();
+                Assert.True(bOtwarte);
+                Assert.Equal("Uwaga: Przy aktualizacji wystąpił błąd, szczegóły w pliku Errors.txt", p.Komunikaty[1]);
             }
         }
 

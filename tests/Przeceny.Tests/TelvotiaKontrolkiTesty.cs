@@ -34,6 +34,8 @@ namespace Przeceny.Tests
             // zły tekst tylko zapisuje błąd w logu, data zostaje
             dt.SetCurrentVal("2025");
             Assert.Equal("20250131", dt.GetCurrentVal());
+            dt.SetCurrentVal(null);
+            Assert.Equal("20250131", dt.GetCurrentVal());
         }
 
         [Fact]
@@ -84,6 +86,12 @@ namespace Przeceny.Tests
                     f2.SetCurrentVal("(-1,-999999)");
                     Assert.Equal("(-1,3,5,7,-999999)", f2.GetCurrentVal());
                     Assert.Equal("(dowolna)", f2.m_strWholeCaption);
+                }
+                // pusta lista (zapytanie bez wierszy, bez pozycji specjalnych)
+                using (TworCheckBoxForm f3 = new TworCheckBoxForm("Pusta", "Pusta"))
+                {
+                    f3.SetCurrentVal("(-1,-999999)");
+                    Assert.Equal("(-999999)", f3.GetCurrentVal());
                 }
             }
         }

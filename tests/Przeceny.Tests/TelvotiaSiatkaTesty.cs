@@ -107,6 +107,20 @@ namespace Przeceny.Tests
         }
 
         [Fact]
+        public void Filtr_Data_ZostajePoPonownymOtwarciu()
+        {
+            using (Okno(out TworGrid grid))
+            {
+                Filtruj(grid, "Data", 6, "20260301");
+                Assert.Equal(2, grid.Rows.Count);
+                // okno filtra otwarte ponownie pokazuje datę filtra: OK bez zmian zostawia te same wiersze
+                using (new Okna(Okna.Klik("OK")))
+                    Klawisz(grid, Keys.Control | Keys.F8);
+                Assert.Equal(2, grid.Rows.Count);
+            }
+        }
+
+        [Fact]
         public void Szukanie_DalejIWstecz_PrzezOknoWyszukiwania()
         {
             using (Okno(out TworGrid grid))

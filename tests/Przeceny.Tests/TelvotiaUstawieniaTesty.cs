@@ -53,8 +53,14 @@ namespace Przeceny.Tests
         [Fact]
         public void TworApplication_ZapisIOdczytWRejestrze()
         {
-            NowyProgram("TestPomocnikow");
             TworApplication app = TworApplication.getInstance();
+            // zapis przed pierwszym odczytem: klucz programu jeszcze nie istnieje
+            NowyProgram("TestPomocnikow");
+            app.WriteIntToRegistry("nLimit", 7);
+            Assert.Equal(7, app.ReadIntFromRegistry("nLimit", 5));
+            NowyProgram("TestPomocnikow");
+            app.WriteStringToRegistry("Baza", "subiekt");
+            Assert.Equal("subiekt", app.getBaza());
             Assert.Equal(5, app.ReadIntFromRegistry("nLimit", 5));
             app.WriteIntToRegistry("nLimit", 12);
             app.WriteStringToRegistry("Serwer", "SERWER\\GT");
@@ -132,6 +138,28 @@ namespace Przeceny.Tests
                 Assert.Equal(222, f.grid.Columns["Nazwa"].Width);
                 Assert.Equal("Gamma", f.grid.Rows[0].Cells["Nazwa"].Value);
                 f.Close();
+            }
+        }
+
+        [Fact]
+        public void TworGrid_NowaKolumnaONumerzeZapisanejKolumny_UstawieniaWczytane()
+        {
+            NowyProgram("TestKolumn");
+            using (Form f = new Form())
+            {
+                TworGrid grid = new TworGrid();
+                grid.setKeyName(@"Telvotia\TestKolumn\grid");
+                f.Controls.Add(grid);
+                f.Show();
+                grid.DataSource = TelvotiaSiatkaTesty.Tabela();
+                grid.Columns["Cena"].HeaderText = "Cena netto";
+                grid.SaveColumnSettings();
+                // nowa kolumna bez zapisanych ustawień na miejscu 1, które zapisała kolumna Nazwa
+                System.Data.DataTable t = TelvotiaSiatkaTesty.Tabela();
+                t.Columns.Add("Nowa").SetOrdinal(1);
+                grid.DataSource = t;
+                grid.LoadColumnSettings();
+                Assert.Equal("Cena netto", grid.Columns["Cena"].HeaderText);
             }
         }
 

@@ -144,7 +144,7 @@ namespace Telvotia.Controls
             }
             catch (Exception e)
             {
-                 TworLog.getInstance().SimpleWriteToLogAppend("Error in SetCurrentVal for DateTimePicker " + value.ToString() + e.Message,"Errors.txt",0,true);
+                 TworLog.getInstance().SimpleWriteToLogAppend("Error in SetCurrentVal for DateTimePicker " + value + e.Message,"Errors.txt",0,true);
             }
 		}
 
@@ -237,7 +237,7 @@ namespace Telvotia.Controls
 				{
 					object o = this.Items[i];
 					ControlItem ci = (ControlItem) o;
-					if ((int)(ci.Value) == int.Parse(val.ToString()))
+					if (ci.Value.ToString() == val.ToString())
 					{
 	                    bFound = true;
 						this.SetItemChecked(i,true);

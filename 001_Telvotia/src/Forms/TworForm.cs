@@ -63,8 +63,7 @@ namespace Telvotia.Forms
 
         private RegistryKey KluczFormy()
         {
-            RegistryKey rkObj = Registry.CurrentUser.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
-            return rkObj.CreateSubKey("Telvotia\\" + TworApplication.getInstance().GetName() + "\\" + _strFormName);
+            return Registry.CurrentUser.CreateSubKey("Software\\Telvotia\\" + TworApplication.getInstance().GetName() + "\\" + _strFormName);
         }
 
         protected virtual void LoadData()
@@ -83,6 +82,7 @@ namespace Telvotia.Forms
                     if (oValue != null)
                         ((TworControl)de.Value).SetCurrentVal(oValue);
                 }
+                rkObj.Close();
             }
             catch (Exception e)
             {
@@ -107,6 +107,7 @@ namespace Telvotia.Forms
                     else if (oValue != null)
                         rkObj.SetValue(de.Key.ToString(), oValue.ToString());
                 }
+                rkObj.Close();
             }
             catch (Exception e)
             {
@@ -185,7 +186,9 @@ namespace Telvotia.Forms
             int[] aNumery = new int[aKolumny.Length];
             grid.Columns.CopyTo(aKolumny, 0);
             for (int i = 0; i < aKolumny.Length; i++)
-                aNumery[i] = (int)rkGrid.CreateSubKey(aKolumny[i].Name).GetValue("DisplayIndex", aKolumny[i].DisplayIndex);
+                using (RegistryKey rkKolumna = rkGrid.CreateSubKey(aKolumny[i].Name))
+                    aNumery[i] = (int)rkKolumna.GetValue("DisplayIndex", aKolumny[i].DisplayIndex);
+            rkGrid.Close();
             Array.Sort(aNumery, aKolumny);
             UstawKolejnoscKolumn(aKolumny);
         }
@@ -212,6 +215,7 @@ namespace Telvotia.Forms
                 oProgramF.SetConnection(_sqlConn);
                 oProgramF.lblWersja.Text = TworApplication.getInstance().GetVersion();
                 oProgramF.ShowDialog();
+                oProgramF.Dispose();
             }
         }
 

@@ -129,8 +129,8 @@ namespace Telvotia.Forms
             int i = 0;
             m_strListaIdow = "(";
             m_strWholeCaption = "";
-            ControlItem ci0 = (ControlItem)chBox.Items[0];
-            if ((int.Parse(ci0.Value.ToString()) == -1) && (chBox.GetItemCheckState(0) == CheckState.Checked))
+            ControlItem ci0 = chBox.Items.Count > 0 ? (ControlItem)chBox.Items[0] : null;
+            if (ci0 != null && (int.Parse(ci0.Value.ToString()) == -1) && (chBox.GetItemCheckState(0) == CheckState.Checked))
             {
                 m_SelectedValues = new int[chBox.Items.Count];
                 m_SelectedStrings = new string[chBox.Items.Count];

@@ -2063,12 +2063,12 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
                   }
                   strSqlCeny = strSqlCeny + " tc_IdTowar = tc_IdTowar  FROM twsf_PrzecenaTowar WHERE tcf_IdTowar = tc_IdTowar and tcf_IdPrzeceny = " + this._idPrzeceny.GetCurrentVal().ToString();
 
-                  Sql.ExecuteCommand(strSql, _sqlConn);
-                  Sql.ExecuteCommand(strSqlCeny, _sqlConn);
+                  bool bWykonane = Sql.ExecuteCommand(strSql, _sqlConn) && Sql.ExecuteCommand(strSqlCeny, _sqlConn);
 
 
                   String strSql3 = "UPDATE twsf_Przecena SET tprz_Wykonana = 1, tprz_Wykonal = 1, tprz_DataRealizacji = GetDate() WHERE tprz_Id = " + this._idPrzeceny.GetCurrentVal().ToString();
-                  Sql.ExecuteCommand(strSql3, _sqlConn);
+                  bWykonane = bWykonane && Sql.ExecuteCommand(strSql3, _sqlConn);
+                  bool bZrealizowana = bWykonane;
 
                   foreach (DataGridViewRow dr in towaryGrid.Rows)
                   {
@@ -2095,10 +2095,14 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
                               strSql2 += ",";
                       }
                       strSql2 += " )  ";
-                      Sql.ExecuteCommand(strSql2, _sqlConn);
+                      if (bZrealizowana && !Sql.ExecuteCommand(strSql2, _sqlConn))
+                          bWykonane = false;
                   }
 
-                  Utlis.ShowInfo("Aktualizacja zakończona");
+                  if (bWykonane)
+                      Utlis.ShowInfo("Aktualizacja zakończona");
+                  else
+                      Utlis.ShowWarning("Przy aktualizacji wystąpił błąd, szczegóły w pliku Errors.txt");
 
                   RefreshDanePrzeceny();
 
@@ -2106,10 +2110,9 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
               }
               
           }
-          catch (System.Exception )
+          catch (System.Exception ex)
           {
-              
-
+              Utlis.ShowWarning("Wystąpił błąd: " + ex.Message);
           }
 
       }
@@ -2134,8 +2137,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
           }
           catch (System.Exception)
           {
-
-
+              this._bDataInitialized = true;
           }
       }
 

@@ -370,6 +370,8 @@ namespace Telvotia.Forms
                     if (_bPolaczenieSferyKonieczne)
                     {
                         Telvotia.Utlis.ShowWarning("Brak licencji Sfery");
+                        if (this._sqlConn != null)
+                            this._sqlConn.Close();
                         this._sqlConn = null;
                         return;
                     }
@@ -539,6 +541,8 @@ namespace Telvotia.Forms
 
                     object objInspdm = Telvotia.DBUtils.Sql.GetValueFromQuery(
                         "select value from sys.extended_properties where name = 'inspdm' and value = 'true'", sqlConnBaza);
+                    if (sqlConnBaza != null)
+                        sqlConnBaza.Close();
 
                     //dodawannie bazy do listy
                     if (objInspdm != null)
@@ -546,6 +550,8 @@ namespace Telvotia.Forms
                         txtBaza.AddItem(strBaza, strBaza);
                     }
                 }
+                reader.Close();
+                sqlConn.Close();
                 if (txtBaza.Text == "" && txtBaza.Items.Count > 0)
                 {
                     txtBaza.SelectedIndex = 0;

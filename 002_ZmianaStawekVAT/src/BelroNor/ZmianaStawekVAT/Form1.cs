@@ -210,7 +210,10 @@ namespace ZmianaStawekVAT {
     private void button2_Click( object sender, EventArgs e ) {
       int nVatSprz = (int)cbVatSprzDst.GetCurrentVal();
       int nVatZak = (int)cbVatZakDst.GetCurrentVal(); ;
-      AktualizujTowary( nVatZak, nVatSprz );
+      if( !AktualizujTowary( nVatZak, nVatSprz ) ) {
+        Utlis.ShowWarning( "Przy aktualizacji wystąpił błąd, szczegóły w pliku Errors.txt" );
+        return;
+      }
       DialogResult = DialogResult.OK;
       Close();
     }
@@ -263,12 +266,15 @@ namespace ZmianaStawekVAT {
         strUpdateMarza = strUpdateMarza.Substring(0,strUpdateMarza.Length -3);
         strUpdateMarza += " WHERE tcf_IdTowar IN " + strIdsTowar + " AND tcf_IdPrzeceny = " + m_nIdPrzeceny.ToString();
 
-        Sql.ExecuteCommand( strUpdateNetto,_sqlConn );
-        if( bMarza ) {
-          Sql.ExecuteCommand( strUpdateMarza,_sqlConn );
+        if( gridCen.Rows.Count > 0 && !Sql.ExecuteCommand( strUpdateNetto,_sqlConn ) ) {
+          return false;
+        }
+        if( bMarza && !Sql.ExecuteCommand( strUpdateMarza,_sqlConn ) ) {
+          return false;
         }
 
-      } catch(Exception) {
+      } catch(Exception ex) {
+        TworLog.getInstance().SimpleWriteToLogAppend( "Błąd zmiany stawek VAT: " + ex.Message, "Errors.txt", 0, true );
         return false;
       }
       return true;

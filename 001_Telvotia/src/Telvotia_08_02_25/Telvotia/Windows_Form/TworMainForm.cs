@@ -87,6 +87,7 @@ namespace Telvotia.Forms
                 }
                 RefreshDBInfo();
             }
+            polWithSfera.Dispose();
         }
 
         protected void SetDBLabelText(string strText)

@@ -185,6 +185,7 @@ namespace Telvotia.DBUtils
                 objTmp = gt.Uruchom(0, 0);
                 SqlConnection sqlConn = new SqlConnection(strNewConn);
                 sqlConn.Open();
+                sqlConn.Close();
                 return objTmp;
             }
             catch (System.Exception ex)
@@ -610,9 +611,9 @@ namespace Telvotia.DBUtils
 		
 		public static DataTable DataTableFromQueryNoLock(string strSql,System.Data.SqlClient.SqlConnection conn)
 		{
+			SqlTransaction transaction = null;
 			try
 			{
-				SqlTransaction transaction;
 				transaction = conn.BeginTransaction(System.Data.IsolationLevel.ReadUncommitted,"Zapytanie");
 				SqlCommand command = new SqlCommand(strSql,conn,transaction);
 				SqlDataAdapter da = new SqlDataAdapter (command);
@@ -622,8 +623,11 @@ namespace Telvotia.DBUtils
 				transaction.Commit();
 				return dt;
 			}
-			catch(System.Exception )
+			catch(System.Exception ex)
 			{
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd SQL  " + strSql + " " + ex.Message,"Errors.txt",0,true);
+				if (transaction != null)
+					transaction.Rollback();
 				return null;
 			}
 		}
@@ -679,7 +683,7 @@ namespace Telvotia.DBUtils
 		{
 			if (ExistsInDB(strName,sqlCon) == true)
 			{
-				strSql = strSql.Replace("CREATE","ALTER");
+				strSql = new System.Text.RegularExpressions.Regex("CREATE", System.Text.RegularExpressions.RegexOptions.IgnoreCase).Replace(strSql, "ALTER", 1);
 			}
 			ExecuteCommand(strSql,sqlCon);
 		}
@@ -712,9 +716,8 @@ namespace Telvotia.DBUtils
 
 				if(bImg != null && bImg.Length > 0)
 				{
-					System.IO.FileStream Fs=new FileStream(strPath, FileMode.Create, FileAccess.Write);
-					Fs.Write(bImg, 0, bImg.Length);
-					Fs.Close();
+					using (System.IO.FileStream Fs=new FileStream(strPath, FileMode.Create, FileAccess.Write))
+						Fs.Write(bImg, 0, bImg.Length);
 					return true;
 				}
 				else
@@ -748,12 +751,13 @@ namespace Telvotia.DBUtils
                 DataSet dataset = new DataSet("MyImages");           
                 adapter.MissingSchemaAction = MissingSchemaAction.AddWithKey;
                   
-                FileStream fs;
-                fs = new FileStream(strPath, FileMode.OpenOrCreate, FileAccess.Read);                   
-                //Read the image file into a byte array.
-                byte[] y = new byte[fs.Length];
-                fs.Read(y, 0, System.Convert.ToInt32(fs.Length));
-                fs.Close(); 
+                byte[] y;
+                using (FileStream fs = new FileStream(strPath, FileMode.Open, FileAccess.Read))
+                {
+                    //Read the image file into a byte array.
+                    y = new byte[fs.Length];
+                    fs.Read(y, 0, System.Convert.ToInt32(fs.Length));
+                }
                   
                 //Fill the dataset.         
                 adapter.Fill(dataset, "MyImages");
@@ -779,8 +783,9 @@ namespace Telvotia.DBUtils
                    
                    
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd dodawania pliku " + strPath + " " + ex.Message, "Errors.txt", 0, true);
                 return false;
             }   
         }
@@ -897,7 +902,8 @@ namespace Telvotia.DBUtils
 			}
 			catch(Exception ex)
 			{
-				System.Console.WriteLine(ex);
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd konwersji Recordset " + ex.Message, "Errors.txt", 0, true);
+				return null;
 			}
 			return dt;
 		} 

@@ -13,7 +13,7 @@ namespace Telvotia.Controls
             {
                 strCaption =strLista.Substring(0,strLista.IndexOf("#"));
                 strLista = strLista.Substring( strLista.IndexOf("#")+1);
-                if (strLista.IndexOf("#") > 0)
+                if (strLista.IndexOf("#") >= 0)
                 {
                     strValue =strLista.Substring(0, strLista.IndexOf("#"));
                 }

@@ -182,23 +182,23 @@ namespace Telvotia.Grid
                     Type typ = column.ValueType;
                     if (typ == Type.GetType("System.DateTime"))
                     {
-
+                        txtWartosc.Text = dtData.GetCurrentVal().ToString();
                         switch ((int)cbOperator.GetCurrentVal())
                         {
                             case FILTR_ROWNY:
-                                m_strFilterPhrase += "= " + dtData.Value.ToString("#yyyy/MM/dd#");
+                                m_strFilterPhrase += "= " + dtData.Value.ToString("#yyyy/MM/dd#", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case FILTR_WIEKSZY:
-                                m_strFilterPhrase += "> " + dtData.Value.ToString("#yyyy/MM/dd#");
+                                m_strFilterPhrase += "> " + dtData.Value.ToString("#yyyy/MM/dd#", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case FILTR_MNIEJSZY :
-                                m_strFilterPhrase += "< " + dtData.Value.ToString("#yyyy/MM/dd#");
+                                m_strFilterPhrase += "< " + dtData.Value.ToString("#yyyy/MM/dd#", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case FILTR_WIEKSZY_ROWNY :
-                                m_strFilterPhrase += ">= " + dtData.Value.ToString("#yyyy/MM/dd#");
+                                m_strFilterPhrase += ">= " + dtData.Value.ToString("#yyyy/MM/dd#", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                             case FILTR_MNIEJSZY_ROWNY:
-                                m_strFilterPhrase += "<= " + dtData.Value.ToString("#yyyy/MM/dd#");
+                                m_strFilterPhrase += "<= " + dtData.Value.ToString("#yyyy/MM/dd#", System.Globalization.CultureInfo.InvariantCulture);
                                 break;
                         }
                     }
@@ -264,6 +264,9 @@ namespace Telvotia.Grid
             cbPole.SelectValue(m_Owner.m_strFilteredField);
             cbOperator.SelectValue(m_Owner.m_nFilterOperator);
             txtWartosc.Text = m_Owner.m_strFilterValue;
+            DateTime dtFiltr;
+            if (DateTime.TryParseExact(m_Owner.m_strFilterValue, "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out dtFiltr))
+                dtData.Value = dtFiltr;
             EnableControls();
         }
         void EnableControls()

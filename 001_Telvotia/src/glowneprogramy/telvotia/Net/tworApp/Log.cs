@@ -119,7 +119,7 @@ namespace Telvotia
                 logDir = cPath.Substring(0, cPath.LastIndexOf("\\"));
                 logDir += "\\Log";
                 cPath = logDir + "\\" + fileName;
-                CreateDir(logDir);
+                CreateDir(cPath.Substring(0, cPath.LastIndexOf("\\")));
                 System.IO.StreamWriter sw = new System.IO.StreamWriter(cPath, true);
                 if (bTimeStamp)
                     str = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + str;
