@@ -87,8 +87,7 @@ namespace Telvotia
             {
 
                 Microsoft.Win32.RegistryKey rkObj;
-                rkObj = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
-                rkObj = rkObj.CreateSubKey("Telvotia\\" + TworApplication.getInstance().GetName());
+                rkObj = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Telvotia\\" + TworApplication.getInstance().GetName());
 
                 string strSerwer = (string)rkObj.GetValue("Serwer", "");
                 string strBaza = (string)rkObj.GetValue("Baza", "");
@@ -97,6 +96,7 @@ namespace Telvotia
                 string strHaslo = Telvotia.Utlis.UnScramblePass((string)rkObj.GetValue("Haslo", ""));
                 string strOperator = (string)rkObj.GetValue("GTUser", "");
                 string strOperatorHaslo = Telvotia.Utlis.UnScramblePass((string)rkObj.GetValue("GTPass", ""));
+                rkObj.Close();
 
                 bool bAuth;
                 if (nAuth == 0) bAuth = false;
@@ -138,8 +138,7 @@ namespace Telvotia
         {
 
                 Microsoft.Win32.RegistryKey rkObj;
-                rkObj = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
-                rkObj = rkObj.CreateSubKey("Telvotia\\" + TworApplication.getInstance().GetName());
+                rkObj = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Telvotia\\" + TworApplication.getInstance().GetName());
 
                 string strSerwer = (string)rkObj.GetValue("Serwer", "");
                 string strBaza = (string)rkObj.GetValue("Baza", "");
@@ -148,6 +147,7 @@ namespace Telvotia
                 string strHaslo = Telvotia.Utlis.UnScramblePass((string)rkObj.GetValue("Haslo", ""));
                 string strOperator = (string)rkObj.GetValue("GTUser", "");
                 string strOperatorHaslo = Telvotia.Utlis.UnScramblePass((string)rkObj.GetValue("GTPass", ""));
+                rkObj.Close();
 
 
             bool bAuth;
@@ -383,14 +383,14 @@ namespace Telvotia
         public SqlConnection get_SqlConnection()
         {
                 Microsoft.Win32.RegistryKey rkObj;
-                rkObj = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software", Microsoft.Win32.RegistryKeyPermissionCheck.ReadWriteSubTree);
-                rkObj = rkObj.CreateSubKey("Telvotia\\" + TworApplication.getInstance().GetName());
+                rkObj = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Telvotia\\" + TworApplication.getInstance().GetName());
 
                 string strSerwer = (string)rkObj.GetValue("Serwer", "");
                 string strBaza = (string)rkObj.GetValue("Baza", "");
                 int nAuth = (int)rkObj.GetValue("Autentykacja", 0);
                 string strUzytkownik = (string)rkObj.GetValue("Uzytkownik", "");
                 string strHaslo = Telvotia.Utlis.UnScramblePass((string)rkObj.GetValue("Haslo", ""));
+                rkObj.Close();
 
             bool bAuth;
             if (nAuth == 0) bAuth = false;
