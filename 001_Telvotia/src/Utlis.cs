@@ -27,42 +27,42 @@ namespace Telvotia
 
         public static void ShowCredits()
         {
-            Telvotia.Forms.OProgramieForm forms2 = new Telvotia.Forms.OProgramieForm
+            Telvotia.Forms.OProgramieForm oProgramF = new Telvotia.Forms.OProgramieForm
             {
                 Text = TworApplication.getInstance().GetName() + " - informacje",
                 lblWersja = { Text = TworApplication.getInstance().GetVersion() }
             };
-            forms2.ShowDialog();
+            oProgramF.ShowDialog();
         }
 
         public static void ShowCreditsSoftService()
         {
-            Telvotia.Forms.External.OProgramieRenveRaForm forms2 = new Telvotia.Forms.External.OProgramieRenveRaForm
+            Telvotia.Forms.External.OProgramieRenveRaForm oProgramF = new Telvotia.Forms.External.OProgramieRenveRaForm
             {
                 Text = TworApplication.getInstance().GetName() + " - informacje",
                 lblWersja = { Text = TworApplication.getInstance().GetVersion() }
             };
-            forms2.ShowDialog();
+            oProgramF.ShowDialog();
         }
 
         public static void SimpleWriteToLog(string str, string fileName)
         {
-            string str2 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-            str2 = str2.Replace(@"file:\", "");
-            str2 = str2 + @"\";
-            str2 = str2 + fileName;
-            StreamWriter writer = new StreamWriter(str2);
+            string strPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            strPath = strPath.Replace(@"file:\", "");
+            strPath = strPath + @"\";
+            strPath = strPath + fileName;
+            StreamWriter writer = new StreamWriter(strPath);
             writer.Write(str);
             writer.Close();
         }
 
         public static void SimpleWriteToLogAppend(string str, string fileName)
         {
-            string str2 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-            str2 = str2.Replace(@"file:\", "");
-            str2 = str2 + @"\";
-            str2 = str2 + fileName;
-            StreamWriter writer = new StreamWriter(str2, true);
+            string strPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            strPath = strPath.Replace(@"file:\", "");
+            strPath = strPath + @"\";
+            strPath = strPath + fileName;
+            StreamWriter writer = new StreamWriter(strPath, true);
             writer.WriteLine(str);
             writer.Close();
         }
@@ -83,11 +83,11 @@ namespace Telvotia
 
         public static StreamWriter StartLog(string fileName)
         {
-            string str2 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
-            str2 = str2.Replace(@"file:\", "");
-            str2 = str2 + @"\";
-            str2 = str2 + fileName;
-            return new StreamWriter(str2);
+            string strPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+            strPath = strPath.Replace(@"file:\", "");
+            strPath = strPath + @"\";
+            strPath = strPath + fileName;
+            return new StreamWriter(strPath);
         }
 
         public static void WriteToLog(StreamWriter ws, string strVal)
@@ -203,13 +203,13 @@ namespace Telvotia
 
         public static bool GetSingleEntry(string strTitleWnd, string strCaption, string strDefaultValue, ref string strRetVal)
         {
-            Telvotia.Forms.SingleEntryForm forms2 = new Telvotia.Forms.SingleEntryForm();
-            forms2.Text = strTitleWnd;
-            forms2.m_strLabelValue = strCaption;
-            forms2.m_strValue = strDefaultValue;
-            if (forms2.ShowDialog() == DialogResult.OK)
+            Telvotia.Forms.SingleEntryForm singleEntryF = new Telvotia.Forms.SingleEntryForm();
+            singleEntryF.Text = strTitleWnd;
+            singleEntryF.m_strLabelValue = strCaption;
+            singleEntryF.m_strValue = strDefaultValue;
+            if (singleEntryF.ShowDialog() == DialogResult.OK)
             {
-                strRetVal = forms2.m_strValue;
+                strRetVal = singleEntryF.m_strValue;
                 return true;
             }
             return false;
@@ -218,7 +218,7 @@ namespace Telvotia
         public static byte[] ReadFully(Stream stream)
         {
             byte[] buffer = new byte[0x8000];
-            using (MemoryStream stream2 = new MemoryStream())
+            using (MemoryStream memoryStream = new MemoryStream())
             {
                 while (true)
                 {
@@ -227,9 +227,9 @@ namespace Telvotia
                     {
                         break;
                     }
-                    stream2.Write(buffer, 0, count);
+                    memoryStream.Write(buffer, 0, count);
                 }
-                return stream2.ToArray();
+                return memoryStream.ToArray();
             }
         }
 
@@ -247,17 +247,17 @@ namespace Telvotia
             private static extern int FindWindow(string ClassName, string WindowName);
             private void ActivateWindow()
             {
-                int num = 0;
-                bool flag = false;
-                while (!flag && (num < 20))
+                int nProba = 0;
+                bool bZnalezione = false;
+                while (!bZnalezione && (nProba < 20))
                 {
                     int hWnd = FindWindow(null, this.m_strNazwaOkna);
                     if (hWnd > 0)
                     {
                         SetForegroundWindow(hWnd);
-                        flag = true;
+                        bZnalezione = true;
                     }
-                    num++;
+                    nProba++;
                     Thread.Sleep(100);
                 }
             }

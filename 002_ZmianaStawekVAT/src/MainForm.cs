@@ -1288,7 +1288,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
 
         private void zmieńDanePodstawoweToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            String strSql = "(";
+            String strListaIdow = "(";
 
             ArrayList aRows = new ArrayList();
 
@@ -1296,19 +1296,19 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
             {
                 if (aRows.IndexOf(this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value) < 0)
                 {
-                    strSql = strSql + (this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value).ToString() +  ",";
+                    strListaIdow = strListaIdow + (this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value).ToString() +  ",";
                     aRows.Add(this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value);
                 }
             }
 
             aRows.Clear();
 
-            strSql = strSql + "-1)";
+            strListaIdow = strListaIdow + "-1)";
 
 
             ZbiorczaZmianaForm zzf = new ZbiorczaZmianaForm();
             zzf.SetConnection(this._sqlConn);
-            zzf.m_strListaIdow = strSql;
+            zzf.m_strListaIdow = strListaIdow;
             if (zzf.ShowDialog() == DialogResult.OK)
             {
                 ZachowajSelekcje();
@@ -1334,7 +1334,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
                 cf.m_nIdPrzeceny = int.Parse(this._idPrzeceny.GetCurrentVal().ToString());
 
 
-                String strSql = "(";
+                String strListaIdow = "(";
 
                 ArrayList aRows = new ArrayList();
 
@@ -1342,16 +1342,16 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
                 {
                     if (aRows.IndexOf(this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value) < 0)
                     {
-                        strSql = strSql + (this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value).ToString() + ",";
+                        strListaIdow = strListaIdow + (this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value).ToString() + ",";
                         aRows.Add(this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value);
                     }
                 }
 
                 aRows.Clear();
 
-                strSql = strSql + "-1)";
+                strListaIdow = strListaIdow + "-1)";
 
-                cf.m_strListaIdow = strSql;
+                cf.m_strListaIdow = strListaIdow;
                 if (cf.ShowDialog() == DialogResult.OK)
                 {
                     ZachowajSelekcje();
@@ -1445,7 +1445,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
 
             PolaWlasneForm pf = new PolaWlasneForm();
 
-            String strSql = "(";
+            String strListaIdow = "(";
 
             ArrayList aRows = new ArrayList();
 
@@ -1453,17 +1453,17 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
             {
                 if (aRows.IndexOf(this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value) < 0)
                 {
-                    strSql = strSql + (this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value).ToString() + ",";
+                    strListaIdow = strListaIdow + (this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value).ToString() + ",";
                     aRows.Add(this.towaryGrid.Rows[cell.RowIndex].Cells["tw_Id"].Value);
                 }
             }
 
             aRows.Clear();
 
-            strSql = strSql + "-1)";
+            strListaIdow = strListaIdow + "-1)";
 
 
-            pf.m_strListaIdow = strSql;
+            pf.m_strListaIdow = strListaIdow;
             pf.SetConnection(this._sqlConn);
             if (pf.ShowDialog() == DialogResult.OK)
             {
@@ -2032,9 +2032,9 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
                   return;
               }
 
-              int nCzyHaslo = TworApplication.getInstance().ReadIntFromRegistry("chBlokujCeneMaxIstnDost", "AdmHasloForm", 0);
+              int nBlokujCeneMaxIstnDost = TworApplication.getInstance().ReadIntFromRegistry("chBlokujCeneMaxIstnDost", "AdmHasloForm", 0);
 
-              if (!(this.m_bMoznaZatwierdzic) && (nCzyHaslo > 0))
+              if (!(this.m_bMoznaZatwierdzic) && (nBlokujCeneMaxIstnDost > 0))
               {
                   Utlis.ShowWarning("Nie można zatwierdzić przeceny zawierającej towary \no ceny niżsych niż maksymalna cena dostawy");
                   return;
@@ -2146,12 +2146,12 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
           if (e.RowIndex < 0)
               return;
 
-          int nCzyHaslo = TworApplication.getInstance().ReadIntFromRegistry("chBlokujCeneMaxIstnDost", "AdmHasloForm", 0);
+          int nBlokujCeneMaxIstnDost = TworApplication.getInstance().ReadIntFromRegistry("chBlokujCeneMaxIstnDost", "AdmHasloForm", 0);
 
 
           if (_bDataInitialized)
           {
-              if ((this.towaryGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.GetType() == System.Type.GetType("System.Decimal")) && (nCzyHaslo > 0))
+              if ((this.towaryGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.GetType() == System.Type.GetType("System.Decimal")) && (nBlokujCeneMaxIstnDost > 0))
               {
                   decimal cyMaksDostaw = (decimal)(this.towaryGrid.Rows[e.RowIndex].Cells["Max. cena z istn. dostaw"].Value);
                   decimal cyEdit = (decimal)(this.towaryGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value);

@@ -87,7 +87,7 @@ namespace ZmianaStawekVAT
             m_strSQL = "";
             if (chCenaKartotekowa.Checked)
             {
-                Wykonaj("tcf_CenaNetto0 = " + strWartosc);
+                DodajPolecenie("tcf_CenaNetto0 = " + strWartosc);
             }
 
             for (int i = 1; i <= 10; i++)
@@ -140,12 +140,12 @@ namespace ZmianaStawekVAT
 
                 if (strSet != null)
                 {
-                    Wykonaj(strSet);
+                    DodajPolecenie(strSet);
                 }
                 ZmienCene(i, bZmienionoNetto);
                 if (chZmianaMarzy.Checked)
                 {
-                    Wykonaj("tcf_Marza" + i.ToString() + " = " + strWartosc);
+                    DodajPolecenie("tcf_Marza" + i.ToString() + " = " + strWartosc);
                 }
             }
 
@@ -162,7 +162,7 @@ namespace ZmianaStawekVAT
         // polecenia zmiany cen zbierane w jedno wywołanie, wykonywane po kolei
         private String m_strSQL;
 
-        private void Wykonaj(String strSet)
+        private void DodajPolecenie(String strSet)
         {
             m_strSQL += "UPDATE twsf_PrzecenaTowar SET " + strSet + " WHERE tcf_IdPrzeceny = " + m_nIdPrzeceny.ToString() + " AND tcf_IdTowar IN " + m_strListaIdow + ";\n";
         }
@@ -173,13 +173,13 @@ namespace ZmianaStawekVAT
             String strNr = nNrCeny.ToString();
             if (bZmienionoNetto)
             {
-                Wykonaj("tcf_CenaBrutto" + strNr + " = ROUND(tcf_CenaNetto" + strNr + " + (SELECT (tcf_CenaNetto" + strNr + " * vat_Stawka)/100.00 FROM sl_StawkaVat WHERE vat_Id = tcf_VatIdSprzedazy),2)");
+                DodajPolecenie("tcf_CenaBrutto" + strNr + " = ROUND(tcf_CenaNetto" + strNr + " + (SELECT (tcf_CenaNetto" + strNr + " * vat_Stawka)/100.00 FROM sl_StawkaVat WHERE vat_Id = tcf_VatIdSprzedazy),2)");
             }
             else
             {
-                Wykonaj("tcf_CenaNetto" + strNr + " = ROUND(100 * tcf_CenaBrutto" + strNr + " / (100 + (SELECT vat_Stawka FROM sl_StawkaVat WHERE vat_Id = tcf_VatIdSprzedazy)),2)");
+                DodajPolecenie("tcf_CenaNetto" + strNr + " = ROUND(100 * tcf_CenaBrutto" + strNr + " / (100 + (SELECT vat_Stawka FROM sl_StawkaVat WHERE vat_Id = tcf_VatIdSprzedazy)),2)");
             }
-            Wykonaj("tcf_Zysk" + strNr + " = ROUND(tcf_CenaNetto" + strNr + " - tcf_CenaNetto0,2), " +
+            DodajPolecenie("tcf_Zysk" + strNr + " = ROUND(tcf_CenaNetto" + strNr + " - tcf_CenaNetto0,2), " +
                 "tcf_Marza" + strNr + " = ROUND((100 * (tcf_CenaNetto" + strNr + " - tcf_CenaNetto0)) / ISNULL(NULLIF(tcf_CenaNetto" + strNr + ",0),1),2), " +
                 "tcf_Narzut" + strNr + " = ROUND((100 * (tcf_CenaNetto" + strNr + " - tcf_CenaNetto0)) / ISNULL(NULLIF(tcf_CenaNetto0,0),1),2)");
         }

@@ -55,7 +55,7 @@ namespace Przeceny.Tests
 
         private static void Klawisz(TworGrid grid, Keys klawisze)
         {
-            grid.EdycjaDokumentuForm_KeyDown(grid, new KeyEventArgs(klawisze));
+            grid.TworGrid_KeyDown(grid, new KeyEventArgs(klawisze));
         }
 
         private static int[] Zaznaczone(TworGrid grid)

@@ -124,7 +124,7 @@ namespace Przeceny.Tests
                     Okna.Klik("W górę")(o);
                     Okna.Klik("OK")(o);
                 }))
-                    f.grid.EdycjaDokumentuForm_KeyDown(f.grid, new KeyEventArgs(Keys.Control | Keys.F10));
+                    f.grid.TworGrid_KeyDown(f.grid, new KeyEventArgs(Keys.Control | Keys.F10));
                 Assert.Equal(new[] { "Data", "Towar" }, Kolumny(f.grid));
                 f.grid.DataSource = TelvotiaSiatkaTesty.Tabela();
                 Assert.Equal(new[] { "Data", "Towar" }, Kolumny(f.grid));
@@ -177,7 +177,7 @@ namespace Przeceny.Tests
                     Okna.Znajdz<TworTextBox>(o).Text = "7";
                     Okna.Klik("OK")(o);
                 }))
-                    f.grid.EdycjaDokumentuForm_KeyDown(f.grid, new KeyEventArgs(Keys.Control | Keys.F8));
+                    f.grid.TworGrid_KeyDown(f.grid, new KeyEventArgs(Keys.Control | Keys.F8));
                 Assert.Equal(2, f.grid.Rows.Count);
                 f.Close();
             }

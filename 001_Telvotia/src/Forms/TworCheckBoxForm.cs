@@ -96,11 +96,11 @@ namespace Telvotia.Forms
                     ciBrak.Value = 0;
                     this.AddItem(ciBrak);
                 }
-                System.Data.DataTable docInfoTable = new System.Data.DataTable();
+                System.Data.DataTable dt = new System.Data.DataTable();
                 SqlDataAdapter da = new SqlDataAdapter(strSql, _sqlConn);
-                da.Fill(docInfoTable);
+                da.Fill(dt);
 
-                foreach (System.Data.DataRow myRow in docInfoTable.Rows)
+                foreach (System.Data.DataRow myRow in dt.Rows)
                 {
                     string strDisplay = myRow[strDisplayColumn].ToString();
                     object oValue = myRow[strIdColumn];

@@ -217,7 +217,7 @@ namespace Telvotia.Forms
                     this.m_DBLabel.Visible = false;
                 }
             }
-            this.KeyDown += new KeyEventHandler(this.Form1_KeyDown);
+            this.KeyDown += new KeyEventHandler(this.TworMainForm_KeyDown);
             if (this.m_PolaczenieLink != null)
             {
                 this.m_PolaczenieLink.LinkClicked += new LinkLabelLinkClickedEventHandler(this.m_PolaczenieLink_LinkClicked);
@@ -252,11 +252,11 @@ namespace Telvotia.Forms
             _bDataInitialized = true;
         }
 
-        protected void Form1_KeyDown(object sender, KeyEventArgs e)
+        protected void TworMainForm_KeyDown(object sender, KeyEventArgs e)
         {
             foreach (TworGrid grid in _tworGrids.Values)
                 if (!grid.Focused)
-                    grid.EdycjaDokumentuForm_KeyDown(sender, e);
+                    grid.TworGrid_KeyDown(sender, e);
             this.ProcessKeyDown(e);
         }
 

@@ -70,7 +70,7 @@ namespace Telvotia.Grid
             this.m_strFilterValue = "";
             this.m_strFilterPhrase = "";
             _tworControls = new Hashtable();
-            this.KeyDown += new KeyEventHandler(this.EdycjaDokumentuForm_KeyDown);
+            this.KeyDown += new KeyEventHandler(this.TworGrid_KeyDown);
         }
 
         public object GetSelectedValue(string strColumnName)
@@ -111,7 +111,7 @@ namespace Telvotia.Grid
             }
         }
 
-        public void EdycjaDokumentuForm_KeyDown(Object sender, KeyEventArgs e)
+        public void TworGrid_KeyDown(Object sender, KeyEventArgs e)
         {
             if (this.m_bEnableSearch)
             {
@@ -652,32 +652,32 @@ namespace Telvotia.Grid
         public void SaveColumnsWidth()
         {
             RegistryKey HKCU = Registry.CurrentUser;
-            RegistryKey hklmSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            RegistryKey hkcuSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
 
-            hklmSoftware = hklmSoftware.OpenSubKey(_keyName, true);
+            hkcuSoftware = hkcuSoftware.OpenSubKey(_keyName, true);
             foreach (DataGridViewColumn c in Columns)
             {
-                hklmSoftware.SetValue(c.Name.ToString().Replace(" ", "_"), c.Width);
+                hkcuSoftware.SetValue(c.Name.ToString().Replace(" ", "_"), c.Width);
             }
 
             if (this.SortedColumn != null)
             {
-                hklmSoftware.SetValue("SortColumn", this.SortedColumn.Name.ToString());
-                hklmSoftware.SetValue("SortOrder", this.SortOrder.ToString());
+                hkcuSoftware.SetValue("SortColumn", this.SortedColumn.Name.ToString());
+                hkcuSoftware.SetValue("SortOrder", this.SortOrder.ToString());
             }
         }
 
         public void LoadColumnsWidth()
         {
             RegistryKey HKCU = Registry.CurrentUser;
-            RegistryKey hklmSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            RegistryKey hkcuSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
 
-            hklmSoftware = hklmSoftware.CreateSubKey(_keyName);
-            string sortColumn = hklmSoftware.GetValue("SortColumn", "NONE").ToString();
+            hkcuSoftware = hkcuSoftware.CreateSubKey(_keyName);
+            string sortColumn = hkcuSoftware.GetValue("SortColumn", "NONE").ToString();
 
             foreach (DataGridViewColumn c in Columns)
             {
-                int iWidth = (int)hklmSoftware.GetValue(c.Name.Replace(" ", "_"), -1);
+                int iWidth = (int)hkcuSoftware.GetValue(c.Name.Replace(" ", "_"), -1);
                 if (c != null && iWidth != -1)
                 {
                     try
@@ -692,7 +692,7 @@ namespace Telvotia.Grid
 
                 if (c.Name.ToString() == sortColumn)
                 {
-                    String strSortOrder = hklmSoftware.GetValue("SortOrder", "Ascending").ToString();
+                    String strSortOrder = hkcuSoftware.GetValue("SortOrder", "Ascending").ToString();
                     if (strSortOrder == "Ascending")
                     {
                         this.Sort(c, System.ComponentModel.ListSortDirection.Ascending);
@@ -773,9 +773,9 @@ namespace Telvotia.Grid
         private void LoadFilterSettings()
         {
             RegistryKey HKCU = Registry.CurrentUser;
-            RegistryKey hklmSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            RegistryKey hkcuSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
 
-            RegistryKey rkGridSettings = hklmSoftware.CreateSubKey(_keyName);
+            RegistryKey rkGridSettings = hkcuSoftware.CreateSubKey(_keyName);
 
             object oFilterOn = rkGridSettings.GetValue("FilterOn", "0");
             m_strFilteredField = rkGridSettings.GetValue("FilteredField", "").ToString();
@@ -809,14 +809,14 @@ namespace Telvotia.Grid
             this.LoadFilterSettings();
             
             RegistryKey HKCU = Registry.CurrentUser;
-            RegistryKey hklmSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            RegistryKey hkcuSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
             RegistryKey rkColumnSettings;
 
             Hashtable columnsSettings = new Hashtable();
 
             foreach (DataGridViewColumn c in Columns)
             {
-                rkColumnSettings = hklmSoftware.CreateSubKey(_keyName + "\\" + c.Name);
+                rkColumnSettings = hkcuSoftware.CreateSubKey(_keyName + "\\" + c.Name);
                 
                 string strFont = rkColumnSettings.GetValue("Font", "").ToString();
                 if (strFont != "")
@@ -913,7 +913,7 @@ namespace Telvotia.Grid
                     columnsSettings.Add(iDisplayIndex, c);
                 rkColumnSettings.Close();
             }
-            hklmSoftware.Close();
+            hkcuSoftware.Close();
 
             for (int i = 0; i < columnsSettings.Count; i++)
             {
@@ -930,9 +930,9 @@ namespace Telvotia.Grid
         private void SaveFilterSettings()
         {
             RegistryKey HKCU = Registry.CurrentUser;
-            RegistryKey hklmSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            RegistryKey hkcuSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
 
-            RegistryKey rkGridSettings = hklmSoftware.CreateSubKey(_keyName);
+            RegistryKey rkGridSettings = hkcuSoftware.CreateSubKey(_keyName);
 
             if (this.m_bFilterOn)
             {
@@ -954,13 +954,13 @@ namespace Telvotia.Grid
         {
             SaveFilterSettings();
             RegistryKey HKCU = Registry.CurrentUser;
-            RegistryKey hklmSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
+            RegistryKey hkcuSoftware = HKCU.OpenSubKey("Software", RegistryKeyPermissionCheck.ReadWriteSubTree);
 
             RegistryKey rkColumnSettings;
 
             foreach (DataGridViewColumn c in Columns)
             {                
-                rkColumnSettings = hklmSoftware.CreateSubKey(_keyName + "\\" + c.Name);
+                rkColumnSettings = hkcuSoftware.CreateSubKey(_keyName + "\\" + c.Name);
                 rkColumnSettings.SetValue("HeaderAlignment", c.HeaderCell.Style.Alignment);
                 rkColumnSettings.SetValue("Alignment", c.DefaultCellStyle.Alignment.ToString());
                 rkColumnSettings.SetValue("HeaderText", c.HeaderText);
@@ -984,7 +984,7 @@ namespace Telvotia.Grid
                 rkColumnSettings.SetValue("CellBackColor", c.DefaultCellStyle.BackColor.ToArgb().ToString());
                 rkColumnSettings.Close();
             }
-            hklmSoftware.Close();
+            hkcuSoftware.Close();
         }
 
         public void copyToClipboard()
