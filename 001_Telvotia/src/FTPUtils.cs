@@ -50,14 +50,14 @@ namespace Telvotia
                 catch (Exception err)
                 {
                     objFS.Close();
-                    TworLog.getInstance().SimpleWriteToLogAppend("Upload Error: " + err.Message, "Errors.txt", 0, true);
+                    TworLog.getInstance().SimpleWriteToLogAppend("Upload Error: " + err.Message, "Errors.txt", TworLog.LOG_ERROR, true);
                     return false;
                 }
             }
             catch (Exception err2)
             {
 
-                TworLog.getInstance().SimpleWriteToLogAppend("Upload Error2: " + err2.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("Upload Error2: " + err2.Message, "Errors.txt", TworLog.LOG_ERROR, true);
                 return false;
             }
 
@@ -157,7 +157,7 @@ namespace Telvotia
                 if (response != null)
                     response.Close();
 
-                TworLog.getInstance().SimpleWriteToLogAppend("Download Error: " + errFTP.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("Download Error: " + errFTP.Message, "Errors.txt", TworLog.LOG_ERROR, true);
 
                 return false;
             }

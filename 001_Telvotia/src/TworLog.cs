@@ -26,18 +26,18 @@ namespace Telvotia
        }
         public void LogWarning(string strText)
         {
-            if (m_LogLevel>=1)
+            if (m_LogLevel>=LOG_WARNING)
                 WriteToLog(strText);
         }
         public void LogInfo(string strText)
         {
-            if (m_LogLevel >= 2)
+            if (m_LogLevel >= LOG_INFO)
                 WriteToLog(strText);
         }
 
         private TworLog()
 	    {
-            m_LogLevel = 0;
+            m_LogLevel = LOG_ERROR;
           m_writer = null;
 	    }
 
@@ -100,7 +100,7 @@ namespace Telvotia
 		}
         public void WriteToLogAppend(string str, string fileName, int nLevel, bool bTimeStamp)
         {
-            if (nLevel == 0)
+            if (nLevel == LOG_ERROR)
             {
                 SimpleWriteToLogAppend(str, "Err\\" + DateTime.Today.ToString("yyMMdd") + "_" + fileName, nLevel, bTimeStamp);
             }

@@ -1071,7 +1071,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
             {
                 _bDataInitialized = true;
                 Utlis.ShowError("Wystąpił błąd: " + ex.Message.ToString());
-                TworLog.getInstance().SimpleWriteToLogAppend(ex.Message.ToString(), "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend(ex.Message.ToString(), "Errors.txt", TworLog.LOG_ERROR, true);
             }
         }
 

@@ -116,7 +116,7 @@ namespace ZmianaStawekVAT
 
             if (!Sql.ExecuteCommand(strSQL, _sqlConn))
             {
-                Telvotia.TworLog.getInstance().SimpleWriteToLogAppend("Błąd SQL: " + strSQL, "ZbiorczaZmiana.txt", 0, true);
+                Telvotia.TworLog.getInstance().SimpleWriteToLogAppend("Błąd SQL: " + strSQL, "ZbiorczaZmiana.txt", Telvotia.TworLog.LOG_ERROR, true);
                 Telvotia.Utlis.ShowWarning("Przy aktualizacji wystąpił błąd, szczegóły w pliku ZbiorczaZmiana.txt");
                 return;
             }

@@ -274,7 +274,7 @@ namespace ZmianaStawekVAT {
         }
 
       } catch(Exception ex) {
-        TworLog.getInstance().SimpleWriteToLogAppend( "Błąd zmiany stawek VAT: " + ex.Message, "Errors.txt", 0, true );
+        TworLog.getInstance().SimpleWriteToLogAppend( "Błąd zmiany stawek VAT: " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true );
         return false;
       }
       return true;

@@ -151,7 +151,7 @@ namespace ZmianaStawekVAT
 
             if (!Sql.ExecuteCommand(m_strSQL, _sqlConn))
             {
-                Telvotia.TworLog.getInstance().SimpleWriteToLogAppend("Błąd SQL: " + m_strSQL, "ZmianaCen.txt", 0, true);
+                Telvotia.TworLog.getInstance().SimpleWriteToLogAppend("Błąd SQL: " + m_strSQL, "ZmianaCen.txt", Telvotia.TworLog.LOG_ERROR, true);
                 Telvotia.Utlis.ShowWarning("Przy aktualizacji wystąpił błąd, szczegóły w pliku ZmianaCen.txt");
                 return;
             }

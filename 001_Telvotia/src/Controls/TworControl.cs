@@ -144,7 +144,7 @@ namespace Telvotia.Controls
             }
             catch (Exception e)
             {
-                 TworLog.getInstance().SimpleWriteToLogAppend("Error in SetCurrentVal for DateTimePicker " + value + e.Message,"Errors.txt",0,true);
+                 TworLog.getInstance().SimpleWriteToLogAppend("Error in SetCurrentVal for DateTimePicker " + value + e.Message,"Errors.txt",TworLog.LOG_ERROR,true);
             }
 		}
 

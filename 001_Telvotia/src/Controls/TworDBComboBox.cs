@@ -38,7 +38,7 @@ namespace Telvotia.Controls
             }
             catch (Exception e)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd w FillWithQuery " + e.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd w FillWithQuery " + e.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
             if (this.Items.Count > 0)
                 this.SelectedIndex = 0;

@@ -30,7 +30,7 @@ namespace Telvotia.Controls
             }
             catch (Exception exception)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd przypisywania wartości na kontrolce do daty " + exception.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd przypisywania wartości na kontrolce do daty " + exception.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
         }
     }

@@ -31,7 +31,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd pobrania identyfikatora użytkownika " + strOperator + " " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd pobrania identyfikatora użytkownika " + strOperator + " " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
 				return -1;
 
 			}
@@ -55,7 +55,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd pobrania identyfikatora użytkownika " + strIdentyfikator + " " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd pobrania identyfikatora użytkownika " + strIdentyfikator + " " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
 				return -1;
 			}
 		}
@@ -82,7 +82,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd sprawdzania poprawności podmiotu, nip:" + strNip + " " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd sprawdzania poprawności podmiotu, nip:" + strNip + " " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
 				return false;
 			}
 		}
@@ -190,7 +190,7 @@ namespace Telvotia.DBUtils
             }
             catch (System.Exception ex)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd pobierania obiektu Sfery " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd pobierania obiektu Sfery " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
                 return null;
             }
         }
@@ -220,7 +220,7 @@ namespace Telvotia.DBUtils
             }
             catch (System.Exception ex)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd pobrania identyfikatora do tabeli " + strTabela + " "+  ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd pobrania identyfikatora do tabeli " + strTabela + " "+  ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
                 return -1;
             }
         }
@@ -356,7 +356,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd przy tworzeniu połączenia do bazy " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd przy tworzeniu połączenia do bazy " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
 				return null;
 			}
 		}
@@ -416,7 +416,7 @@ namespace Telvotia.DBUtils
             }
             catch(System.Exception ex)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd przy tworzeniu połączenia: " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd przy tworzeniu połączenia: " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
                 return null;
             }
 		}
@@ -470,7 +470,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd przy tworzeniu połączenia: " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd przy tworzeniu połączenia: " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
 				return null;
 			}
 		}
@@ -507,7 +507,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd połączenia  "  + ex.Message+ strSerwer + " " + strBaza, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd połączenia  "  + ex.Message+ strSerwer + " " + strBaza, "Errors.txt", TworLog.LOG_ERROR, true);
 				sqlConn =	null;
 				return null;
 			}
@@ -525,7 +525,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-				TworLog.getInstance().SimpleWriteToLogAppend("get value from query , brak rekordów " + strSql + " " + ex.Message,"Log.txt",2,true);
+				TworLog.getInstance().SimpleWriteToLogAppend("get value from query , brak rekordów " + strSql + " " + ex.Message,"Log.txt",TworLog.LOG_INFO,true);
 				return null;
 			}
 		}
@@ -542,7 +542,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-				TworLog.getInstance().SimpleWriteToLogAppend("błąd wykonywania komendy Sql " + sqlCommand + " " + ex.Message,"Warnings.txt",1,true);
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd wykonywania komendy Sql " + sqlCommand + " " + ex.Message,"Warnings.txt",TworLog.LOG_WARNING,true);
 				return false;
 			}
 		}
@@ -560,7 +560,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd wykonywania komendy Sql " + sqlCommand + " " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd wykonywania komendy Sql " + sqlCommand + " " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
 				return false;
 			}
 		}
@@ -578,7 +578,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-				TworLog.getInstance().SimpleWriteToLogAppend("błąd wykonywania komendy Sql " + sqlCommand + " " + ex.Message,"Errors.txt",0,true);
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd wykonywania komendy Sql " + sqlCommand + " " + ex.Message,"Errors.txt",TworLog.LOG_ERROR,true);
 				return false;
 			}
 		}
@@ -603,7 +603,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-				TworLog.getInstance().SimpleWriteToLogAppend("błąd sprawdzania  " + strName + " " + ex.Message,"Errors.txt",0,true);
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd sprawdzania  " + strName + " " + ex.Message,"Errors.txt",TworLog.LOG_ERROR,true);
 				return false;
 			}
 		}
@@ -625,7 +625,7 @@ namespace Telvotia.DBUtils
 			}
 			catch(System.Exception ex)
 			{
-				TworLog.getInstance().SimpleWriteToLogAppend("błąd SQL  " + strSql + " " + ex.Message,"Errors.txt",0,true);
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd SQL  " + strSql + " " + ex.Message,"Errors.txt",TworLog.LOG_ERROR,true);
 				if (transaction != null)
 					transaction.Rollback();
 				return null;
@@ -648,7 +648,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-				TworLog.getInstance().SimpleWriteToLogAppend("błąd SQL  " + strQuery + " " + ex.Message,"Errors.txt",0,true);
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd SQL  " + strQuery + " " + ex.Message,"Errors.txt",TworLog.LOG_ERROR,true);
 				return null;
 			}
 		}
@@ -666,7 +666,7 @@ namespace Telvotia.DBUtils
 			}
 			catch (System.Exception ex)
 			{
-				TworLog.getInstance().SimpleWriteToLogAppend("błąd SQL  " + strQuery + " " + ex.Message,"Errors.txt",0,true);
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd SQL  " + strQuery + " " + ex.Message,"Errors.txt",TworLog.LOG_ERROR,true);
 				return null;
 			}
 		}
@@ -785,7 +785,7 @@ namespace Telvotia.DBUtils
             }
             catch (System.Exception ex)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd dodawania pliku " + strPath + " " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd dodawania pliku " + strPath + " " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
                 return false;
             }   
         }
@@ -902,7 +902,7 @@ namespace Telvotia.DBUtils
 			}
 			catch(Exception ex)
 			{
-				TworLog.getInstance().SimpleWriteToLogAppend("błąd konwersji Recordset " + ex.Message, "Errors.txt", 0, true);
+				TworLog.getInstance().SimpleWriteToLogAppend("błąd konwersji Recordset " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
 				return null;
 			}
 			return dt;

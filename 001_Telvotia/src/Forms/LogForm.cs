@@ -347,7 +347,7 @@ namespace Telvotia.Forms
             {
                 TworLog.getInstance().SimpleWriteToLogAppend(
                     "błąd połączenia data source=" + strSerwer + ";initial catalog=" + strBaza + "; " + e.Message, 
-                    "Polaczenie.txt", 0, true);
+                    "Polaczenie.txt", TworLog.LOG_ERROR, true);
                 _sqlConn = null;
                 return false;
             }

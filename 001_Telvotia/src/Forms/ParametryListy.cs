@@ -94,7 +94,7 @@ namespace Telvotia.Forms
             }
             catch (Exception ex)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("Błąd zapisu parametrów listy " + m_grid.Name + ": " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("Błąd zapisu parametrów listy " + m_grid.Name + ": " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
             this.DialogResult = DialogResult.OK;
             this.Close();

@@ -114,7 +114,7 @@ namespace Telvotia.Forms
             }
             catch (Exception e)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("błąd w FillWithQuery " + e.Message, "Errors.txt",0,true);
+                TworLog.getInstance().SimpleWriteToLogAppend("błąd w FillWithQuery " + e.Message, "Errors.txt",TworLog.LOG_ERROR,true);
             }
         }
 

@@ -86,7 +86,7 @@ namespace Telvotia.Forms
             }
             catch (Exception e)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("Błąd odczytu ustawień okna " + _strFormName + ": " + e.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("Błąd odczytu ustawień okna " + _strFormName + ": " + e.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
         }
 
@@ -111,7 +111,7 @@ namespace Telvotia.Forms
             }
             catch (Exception e)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("Błąd zapisu ustawień okna " + _strFormName + ": " + e.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("Błąd zapisu ustawień okna " + _strFormName + ": " + e.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
 
             foreach (TworGrid grid in _tworGrids.Values)
@@ -123,7 +123,7 @@ namespace Telvotia.Forms
                 }
                 catch (Exception e)
                 {
-                    TworLog.getInstance().SimpleWriteToLogAppend("Błąd zapisu ustawień listy " + grid.Name + ": " + e.Message, "Errors.txt", 0, true);
+                    TworLog.getInstance().SimpleWriteToLogAppend("Błąd zapisu ustawień listy " + grid.Name + ": " + e.Message, "Errors.txt", TworLog.LOG_ERROR, true);
                 }
             }
         }
@@ -171,7 +171,7 @@ namespace Telvotia.Forms
             }
             catch (Exception ex)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("Błąd ustawień listy " + grid.Name + ": " + ex.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("Błąd ustawień listy " + grid.Name + ": " + ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
             finally
             {

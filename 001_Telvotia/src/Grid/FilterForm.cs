@@ -304,9 +304,9 @@ namespace Telvotia.Grid
                 }
                 if (typ == Type.GetType("System.String"))
                 {
-                    cbOperator.AddItem("ma wartość", 1);
-                    cbOperator.AddItem("zaczyna się od", 2);
-                    cbOperator.AddItem("zawiera", 3);
+                    cbOperator.AddItem("ma wartość", FILTR_WARTOSC);
+                    cbOperator.AddItem("zaczyna się od", FILTR_ZACZYNASIE);
+                    cbOperator.AddItem("zawiera", FILTR_ZAWIERA);
                 }
                 if (typ == Type.GetType("System.DateTime"))
                 {

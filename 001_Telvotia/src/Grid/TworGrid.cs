@@ -324,7 +324,7 @@ namespace Telvotia.Grid
             }
             catch (Exception e)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend(e.Message + " BŁĄD przy odświeżaniu grida: \n" + query, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend(e.Message + " BŁĄD przy odświeżaniu grida: \n" + query, "Errors.txt", TworLog.LOG_ERROR, true);
             }
         }
 
@@ -350,7 +350,7 @@ namespace Telvotia.Grid
             }
             catch (Exception e)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("BŁĄD przy odświeżaniu grida: " + query, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("BŁĄD przy odświeżaniu grida: " + query, "Errors.txt", TworLog.LOG_ERROR, true);
             }
         }
 
@@ -715,7 +715,7 @@ namespace Telvotia.Grid
             }
             catch (Exception e)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("Błąd ustawiania kolumny " + strColumName + ":" + e.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("Błąd ustawiania kolumny " + strColumName + ":" + e.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
         }
 
@@ -728,7 +728,7 @@ namespace Telvotia.Grid
             }
             catch (Exception e)
             {
-                TworLog.getInstance().SimpleWriteToLogAppend("Błąd ustawiania kolumny " + strColumName + ":" + e.Message, "Errors.txt", 0, true);
+                TworLog.getInstance().SimpleWriteToLogAppend("Błąd ustawiania kolumny " + strColumName + ":" + e.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
         }
 
