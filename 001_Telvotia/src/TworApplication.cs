@@ -124,7 +124,7 @@ namespace Telvotia
                 if (bNowy) if (bVisible) nOptions = (int)InsERT.UruchomEnum.gtaUruchomNowy;
 
 
-                objGT = (object)oGT.Uruchom(0, nOptions);
+                objGT = oGT.Uruchom(0, nOptions);
 
             }
             catch (Exception)

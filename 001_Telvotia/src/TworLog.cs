@@ -55,7 +55,7 @@ namespace Telvotia
 			{
 				if (m_writer != null)
 					return true;
-				System.String cPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase.ToString());
+				System.String cPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 
                 cPath = cPath.Replace("file:\\", "");
                 m_writer = new StreamWriter(cPath + "\\" + strFileName);
@@ -112,7 +112,7 @@ namespace Telvotia
             if (nLevel <= m_LogLevel)
             {
                 String logDir;
-                string cPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase.ToString());
+                string cPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 
                 cPath = cPath.Replace("file:\\", "");
                 cPath += "\\";
@@ -177,9 +177,8 @@ namespace Telvotia
                     m_writer.Close();
                 }
 			}
-            catch (System.Exception ex)
+            catch (System.Exception)
 			{
-                string tmp = ex.Message;
 			}
 		}
     }

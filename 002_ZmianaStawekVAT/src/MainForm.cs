@@ -1070,8 +1070,8 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
             catch (Exception ex)
             {
                 _bDataInitialized = true;
-                Utlis.ShowError("Wystąpił błąd: " + ex.Message.ToString());
-                TworLog.getInstance().SimpleWriteToLogAppend(ex.Message.ToString(), "Errors.txt", TworLog.LOG_ERROR, true);
+                Utlis.ShowError("Wystąpił błąd: " + ex.Message);
+                TworLog.getInstance().SimpleWriteToLogAppend(ex.Message, "Errors.txt", TworLog.LOG_ERROR, true);
             }
         }
 
@@ -1484,8 +1484,7 @@ VatSprzPoP.vat_Symbol , VatZakPoP.vat_Symbol         ");
                 String strSql = "select twp_Nazwa1,twp_Nazwa2,twp_Nazwa3,twp_Nazwa4, twp_Nazwa5,twp_Nazwa6,twp_Nazwa7,twp_Nazwa8 from tw_Parametr";
 
                 
-                int ii = -1;
-                _idPrzeceny.SetCurrentVal(ii);
+                _idPrzeceny.SetCurrentVal(-1);
 
                 DataTable dt = Telvotia.DBUtils.Sql.TableFromQuery(strSql, _sqlConn);
 

@@ -219,11 +219,9 @@ namespace Telvotia.Forms
         public void SetCurrentVal(object value)
         {
             m_strListaIdow = value.ToString();
-            string strCopy = value.ToString();
-            strCopy = strCopy.Replace("(", "");
-            strCopy = strCopy.Replace(")", "");
-
-            string strTemp = strCopy;
+            string strTemp = value.ToString();
+            strTemp = strTemp.Replace("(", "");
+            strTemp = strTemp.Replace(")", "");
             while (strTemp != "")
             {
                 string num = "";
@@ -258,9 +256,8 @@ namespace Telvotia.Forms
                         }
 
                     }
-                    catch (Exception e)
+                    catch (Exception)
                     {
-                        String s = e.Message;
                     }
 
                     strTemp = "";

@@ -273,7 +273,7 @@ namespace Telvotia.Grid
             }
             catch (Exception e)
             {
-                return e.Message.ToString();
+                return e.Message;
             }
         }
 
@@ -657,12 +657,12 @@ namespace Telvotia.Grid
             hkcuSoftware = hkcuSoftware.OpenSubKey(_keyName, true);
             foreach (DataGridViewColumn c in Columns)
             {
-                hkcuSoftware.SetValue(c.Name.ToString().Replace(" ", "_"), c.Width);
+                hkcuSoftware.SetValue(c.Name.Replace(" ", "_"), c.Width);
             }
 
             if (this.SortedColumn != null)
             {
-                hkcuSoftware.SetValue("SortColumn", this.SortedColumn.Name.ToString());
+                hkcuSoftware.SetValue("SortColumn", this.SortedColumn.Name);
                 hkcuSoftware.SetValue("SortOrder", this.SortOrder.ToString());
             }
         }
@@ -690,7 +690,7 @@ namespace Telvotia.Grid
                     }
                 }
 
-                if (c.Name.ToString() == sortColumn)
+                if (c.Name == sortColumn)
                 {
                     String strSortOrder = hkcuSoftware.GetValue("SortOrder", "Ascending").ToString();
                     if (strSortOrder == "Ascending")
